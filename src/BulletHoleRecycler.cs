@@ -1,0 +1,27 @@
+using ch.sycoforge.Decal;
+using UnityEngine;
+
+using UnityEngine.UI;
+
+public class BulletHoleRecycler : MonoBehaviour 
+{
+    private EasyDecal d;
+    private void Awake()
+    {
+        d = this.GetComponent<EasyDecal>();	
+    }
+
+    /// <summary>
+    /// Runs every time the reused object is enabled, so the decal starts again from scratch.
+    /// </summary>
+    void OnEnable () 
+    {
+        d.Reset();
+    }
+
+    void Update () 
+    {
+	
+    }
+
+}
