@@ -48,7 +48,7 @@ public class AdventureModeInstaller : IGameModeInstaller
 
         foreach (Sequence aSequence in spawnSequence)
         {
-            if (aSequence.action.Value == Enums.Action.SPAWN)
+            if (aSequence.action.Value == Sequence.ActionEnumValue.ACTION.SPAWN)
             {
                 var inputValues = aSequence.s_zombie_type.GetInputValues();
                 if (inputValues != null)

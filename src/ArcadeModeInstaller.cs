@@ -56,7 +56,7 @@ public class ArcadeModeInstaller : IGameModeInstaller
 
         foreach (Sequence aSequence in spawnSequence)
         {
-            if (aSequence.action.Value == Enums.Action.SPAWN)
+            if (aSequence.action.Value == Sequence.ActionEnumValue.ACTION.SPAWN)
             {
                 var inputValues = aSequence.s_zombie_type.GetInputValues();
                 if (inputValues != null)

@@ -82,7 +82,7 @@ public class EndlessModeInstaller : IGameModeInstaller
 
         foreach (Sequence aSequence in spawnSequence)
         {
-            if (aSequence.action.Value == Enums.Action.SPAWN)
+            if (aSequence.action.Value == Sequence.ActionEnumValue.ACTION.SPAWN)
             {
                 var inputValues = aSequence.s_zombie_type.GetInputValues();
                 if (inputValues != null)

@@ -246,7 +246,7 @@ public class GameUi : MonoBehaviour {
 		// "02:05".
 		if(roundData.GameType == 2) {
 			TimeSpan span = TimeSpan.FromSeconds(GameController.Instance.survivaltimer);
-			if(GameController.Instance.survivaltimer > 0 && GameController.Instance.State == GameController.GameState.ACTIVE)
+			if(GameController.Instance.survivaltimer > 0 && GameController.Instance.State == GameController.GameState.PLAYING)
 			{
 				Util.SetActiveEx(survivepanel, true);
 				survivetimetxt.text = String.Format("{0:00}:{1:00}", span.Minutes, span.Seconds);

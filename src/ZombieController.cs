@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GameDataEditor;
-using GameDataEditor.Enums;
 using System.Linq;
 using PathologicalGames;
 
@@ -173,7 +172,7 @@ public class ZombieController : MonoBehaviour, IGameWorldEventListener<EnemyDesp
 		{
 			// In survival, once survivaltimer is below 30 the spawn timer runs three times as
 			// fast. For example, a 3 s interval lasts 1 s of real time.
-			if (GameController.Instance.rounddat.GameType == GameMode.SURVIVAL && GameController.Instance.survivaltimer < 30f)
+			if (GameController.Instance.rounddat.GameType == 2 && GameController.Instance.survivaltimer < 30f)
 			{
 				spawntimer -= Time.deltaTime * 3;
 			}
