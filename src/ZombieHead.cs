@@ -13,6 +13,8 @@ public class ZombieHead : MonoBehaviour
         if (enemy.hp > 0)
         {
             GameController.Instance.headshotcounter++;
+            // Paid like a kill's 5 coins; the game over panel adds hscoinscounter to the round's coins.
+            GameController.Instance.hscoinscounter += 5;
             GameWorldEvent<PlayerHeadshotEnemyEvent>.Send(this, new PlayerHeadshotEnemyEvent());
         }
         enemy.Damage(amt);

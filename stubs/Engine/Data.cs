@@ -122,7 +122,10 @@ namespace UnityEngine.SceneManagement
                 active = name;
                 Time.timeSinceLevelLoad = 0;
             }
-            EngineHost.scenes[name]();
+            Engine.loading = true;
+            try { EngineHost.scenes[name](); }
+            finally { Engine.loading = false; }
+            foreach (GameObject g in Engine.objects.Where(g => g.transform.parent == null).ToArray()) if (g.Live) Engine.Activate(g);
             Engine.ProcessDestroys(); // objects that destroyed themselves while the scene was built (duplicate singletons) go before its first frame
         }
 

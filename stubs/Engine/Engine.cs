@@ -24,6 +24,23 @@ namespace UnityEngine
             return r;
         }
 
+        /// <summary>True while a scene is being built: its objects wake once the whole scene stands, as after a scene load.</summary>
+        internal static bool loading;
+
+        /// <summary>As the serializer does for a new component: null serialized arrays, lists and [Serializable] classes get empty instances.</summary>
+        internal static void Serialize(Component c)
+        {
+            for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component) && t != null; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType;
+                    if (f.GetValue(c) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || typeof(Object).IsAssignableFrom(ft)) continue;
+                    if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) || ft.IsClass && ft.IsSerializable && ft.Namespace?.StartsWith("System") != true && ft.GetConstructor(Type.EmptyTypes) != null)
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                }
+        }
+
         internal static void Attach(GameObject go, Component c)
         {
             c.go = go;
@@ -57,6 +74,7 @@ namespace UnityEngine
 
         internal static void Activate(GameObject go)
         {
+            if (loading) return;
             foreach (MonoBehaviour mb in go.comps.OfType<MonoBehaviour>().ToArray())
             {
                 if (!go.Live) return;

@@ -78,8 +78,9 @@ namespace UnityEngine
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
+            Engine.Serialize(c);
             Engine.Attach(this, c);
-            if (c is MonoBehaviour mb && Live)
+            if (c is MonoBehaviour mb && Live && !Engine.loading)
             {
                 mb.Wake();
                 if (mb.enabled && Live) mb.DoEnable();

@@ -18,8 +18,15 @@ namespace UnityEngine
         public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
         public RenderTexture targetTexture;
 
-        /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+        /// <summary>The first enabled camera on an active object tagged "MainCamera", else the first enabled camera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                Camera[] cams = Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
+                return cams.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cams.FirstOrDefault();
+            }
+        }
 
         float Aspect => targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)Screen.width / Screen.height;
         float TanHalf => (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -113,7 +120,7 @@ namespace UnityEngine
                 }
         }
 
-        public void Apply() { }
+        public void Apply() { } // the pixels live here already: there is no GPU copy to update
 
         /// <summary>A real PNG file of the pixels (RGB for RGB24, else RGBA); row 0 of the texture is the bottom.</summary>
         public byte[] EncodeToPNG()
