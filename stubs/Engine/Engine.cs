@@ -27,7 +27,7 @@ namespace UnityEngine
         /// <summary>True while a scene is being built: its objects wake once the whole scene stands, as after a scene load.</summary>
         internal static bool loading;
 
-        /// <summary>As the serializer does for a new component: null serialized arrays, lists and [Serializable] classes get empty instances.</summary>
+        /// <summary>As the serializer does for a new component: null serialized strings, arrays, lists and [Serializable] classes get empty instances.</summary>
         internal static void Serialize(Component c)
         {
             for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component) && t != null; t = t.BaseType)
@@ -35,7 +35,8 @@ namespace UnityEngine
                 {
                     Type ft = f.FieldType;
                     if (f.GetValue(c) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || typeof(Object).IsAssignableFrom(ft)) continue;
-                    if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    if (ft == typeof(string)) f.SetValue(c, "");
+                    else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) || ft.IsClass && ft.IsSerializable && ft.Namespace?.StartsWith("System") != true && ft.GetConstructor(Type.EmptyTypes) != null)
                         f.SetValue(c, Activator.CreateInstance(ft));
                 }
