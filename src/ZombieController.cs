@@ -671,7 +671,7 @@ public class ZombieController : MonoBehaviour, IGameWorldEventListener<EnemyDesp
 	{
 		if (GameController.Instance.IsGameOver)
 		{
-			StopCoroutine(Run());
+			StopAllCoroutines();
 			return;
 		}
 

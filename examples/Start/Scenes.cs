@@ -1,0 +1,228 @@
+// The engine's part of the start: what the game's scene files and prefabs hold, as blank placeholders.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using PathologicalGames;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Registers the scenes "Boot" (persistent singletons), "MainMenu" and the maps mapA, mapB, mapC, and the prefabs
+/// the game loads by name: level layouts by spawn sequence id, weapons by prefab name, enemy skins by enemy type.
+/// </summary>
+public static class Scenes
+{
+    static readonly HashSet<GameObject> prefabs = new HashSet<GameObject>();
+    static GameObject human, dog, bat, protectTarget, grenade;
+
+    /// <summary>Call after EngineHost.Reset.</summary>
+    public static void Register()
+    {
+        prefabs.Clear();
+        foreach (string id in new[] { "mapA_level1", "mapA_level2", "mapB_level3", "mapB_level4", "mapC_level5", "mapC_level6", "mapA_endless1", "mapB_endless1", "mapC_endless1" })
+            EngineHost.AddResource(id, Layout(id));
+        foreach (string weapon in new[] { "pistol", "rifle" })
+            EngineHost.AddResource(weapon, Fill(Prefab(weapon).AddComponent<WeaponBehavior>()).gameObject);
+        foreach (string type in new[] { "walker", "brute", "dog", "bat" })
+            EngineHost.AddResource(type, Skin(type));
+        human = Enemy<HumanoidController>("human", 2f, 4f);
+        dog = Enemy<DogController>("dog", 2.5f, 5f);
+        bat = Enemy<BatController>("bat", 2f, 3.5f);
+        protectTarget = Prefab("ProtectTarget");
+        protectTarget.AddComponent<ProtectObject>();
+        grenade = Prefab("Grenade");
+        grenade.AddComponent<Rigidbody>();
+        grenade.AddComponent<SphereCollider>().radius = 0.1f;
+        Grenade g = Fill(grenade.AddComponent<Grenade>());
+        g.dmgradius = 4f;
+        g.fusetime = 2f;
+
+        EngineHost.RegisterScene("Boot", Boot);
+        EngineHost.RegisterScene("MainMenu", MainMenu);
+        foreach (string map in new[] { "mapA", "mapB", "mapC" })
+            EngineHost.RegisterScene(map, Map);
+    }
+
+    static void Boot()
+    {
+        foreach (Type t in new[] { typeof(GameData), typeof(PlayingData), typeof(TimeScaleManager), typeof(LoadingManager), typeof(AchievementTracker), typeof(AdManager), typeof(Warmup) })
+            Fill(new GameObject(t.Name).AddComponent(t));
+        SpawnPool pool = new GameObject("EnemiesPool").AddComponent<SpawnPool>();
+        pool.poolName = "Enemies";
+        Object.DontDestroyOnLoad(pool); // the pool's "Dont Destroy On Load" option
+    }
+
+    static void MainMenu()
+    {
+        MainMenuNew menu = Fill(new GameObject("MainMenu").AddComponent<MainMenuNew>());
+        foreach (GameObject panel in new[] { menu.levelSelectPanel, menu.equipmentSelectPanel, menu.betaMsgPanel })
+            panel.SetActive(false);
+        Button accept = Child(menu.betaMsgPanel, "AcceptButton").AddComponent<Button>();
+        accept.onClick.AddListener(menu.AcceptBetaMessage);
+        accept.onClick.AddListener(() => { menu.betaMsgPanel.SetActive(false); menu.mainMenuPanel.SetActive(true); });
+        Set(ModeButton<SelectGameModeButton>(menu, "ArcadeButton"), "gameMode", GameController.GameMode.ARCADE);
+        Set(ModeButton<SelectGameModeButton>(menu, "EndlessButton"), "gameMode", GameController.GameMode.ENDLESS);
+        Set(ModeButton<SetGameMode>(menu, "AdventureButton"), "modeToSet", GameController.GameMode.ADVENTURE, "triggerOnButtonClick", true);
+    }
+
+    static T ModeButton<T>(MainMenuNew menu, string name) where T : Component
+    {
+        GameObject b = Child(menu.mainMenuPanel, name);
+        b.AddComponent<Button>();
+        return b.AddComponent<T>();
+    }
+
+    static void Map()
+    {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<ScreenshotCamera>();
+        GameEnvironment env = new GameObject("GameEnvironment").AddComponent<GameEnvironment>();
+        env.defaultLevelToUseIfNotFound = 1;
+        env.protectPoint = Child(env.gameObject, "ProtectPoint", new Vector3(0, 0, 4)).transform;
+        Set(new GameObject("GameController").AddComponent<GameController>(), "protectTargetPrefab", protectTarget, "loadingManager", LoadingManager.Instance);
+        Player player = new GameObject("Player").AddComponent<Player>();
+        player.grenadePrefab = grenade;
+        Child(Child(player.gameObject, "Gun").AddComponent<FPSController>().gameObject, "Weapons").AddComponent<PlayerWeapons>();
+        new GameObject("WeaponController").AddComponent<WeaponController>();
+        Set(new GameObject("ZombieController").AddComponent<ZombieController>(), "humanPrefab", human, "dogPrefab", dog, "batPrefab", bat);
+
+        GameUi ui = new GameObject("GameUi").AddComponent<GameUi>();
+        BuyAmmoPanel buy = Panel<BuyAmmoPanel>(ui, "buyAmmoPanel");
+        WatchVideoPreventDeath revive = Panel<WatchVideoPreventDeath>(ui, "watchVideoPreventDeathPanel");
+        Set(ui, "rankUpPanel", Panel<RankUpBeforeGameOver>(ui, "rankUpPanel").gameObject, "gameOverPanel", Panel<GameOverPanel>(ui, "gameOverPanel").gameObject,
+            "buyAmmoPanel", buy.gameObject, "watchVideoPreventDeathPanel", revive.gameObject, "pausePanel", Child(ui.gameObject, "pausePanel", default, false));
+        Fill(ui);
+        Child(buy.gameObject, "BuyBulletsButton").AddComponent<Button>().onClick.AddListener(buy.BuyBullets);
+        Child(buy.gameObject, "CloseAmmoPanelButton").AddComponent<Button>().onClick.AddListener(() => buy.gameObject.SetActive(false));
+        revive.watchvideobtn.onClick.AddListener(revive.WatchYes);
+        revive.paydiabtn.onClick.AddListener(revive.PayDiamonds);
+        Child(revive.gameObject, "NoButton").AddComponent<Button>().onClick.AddListener(revive.WatchNo);
+
+        foreach (Type t in new[] { typeof(HealthBarManager), typeof(CanvasFXManager), typeof(EffectsManager), typeof(ShareGifManager) })
+            Fill(new GameObject(t.Name).AddComponent(t));
+    }
+
+    static T Panel<T>(Component parent, string name) where T : Component => Fill(Child(parent.gameObject, name, default, false).AddComponent<T>());
+
+    /// <summary>Each child is a move group (its move point), 12 apart; their children are three spawn points 4 to 6 ahead.</summary>
+    static GameObject Layout(string id)
+    {
+        GameObject root = Prefab(id);
+        root.AddComponent<LevelDesign>();
+        for (int g = 1; g <= 3; g++)
+        {
+            GameObject group = Child(root, "MovePoint" + g, new Vector3(0, 0, 12 * (g - 1)));
+            for (int s = 1; s <= 3; s++)
+                Child(group, "SpawnPoint" + g + s, new Vector3(3 * (s - 2), 0, 3 + s));
+        }
+        return root;
+    }
+
+    /// <summary>An enemy model: animator states the controllers drive (the attack state raises its hit at 30%), head and body hit zones.</summary>
+    static GameObject Skin(string type)
+    {
+        GameObject s = Prefab(type);
+        Animator anim = s.AddComponent<Animator>();
+        anim.AddState("Death", "IsDead", 2f);
+        anim.AddState("Attack", "IsAttacking", 0.8f, new BlendTreeAttackStateNotifier
+        {
+            blendValueID = "ATTACK_STYLE",
+            marks = new[] { new BlendTreeAttackStateNotifier.BlendTreeTimeMark { blendValueMark = 0f, playbackTimeMark = 0.3f } }
+        });
+        anim.AddState("Hurt", "Hurt", 0.3f);
+        foreach (string move in new[] { "Running", "Walking", "Crawling", "Planking" })
+            anim.AddState(move, "Is" + move, 1f);
+        anim.AddState("Idle", null, 1f);
+        s.AddComponent<RootMotionProxy>();
+        s.AddComponent<DissolveController>();
+        s.AddComponent<DissolveSmokeEffect>().smoke = Child(s, "Smoke");
+        ShadowPositionToGround shadow = s.AddComponent<ShadowPositionToGround>();
+        shadow.trans = Child(s, "Shadow").transform;
+        shadow.shadowRenderer = shadow.trans.gameObject.AddComponent<MeshRenderer>();
+        shadow.takeXZPositionFromTarget = s.transform;
+        Child(s, "Mesh").AddComponent<SkinnedMeshRenderer>();
+        GameObject head = Child(s, "Head", new Vector3(0, 1.7f, 0)), body = Child(s, "Body", new Vector3(0, 1f, 0));
+        head.AddComponent<ZombieHead>();
+        head.AddComponent<SphereCollider>().radius = 0.25f;
+        body.AddComponent<ZombieBody>();
+        body.AddComponent<BoxCollider>().size = new Vector3(0.6f, 1.2f, 0.4f);
+        Child(s, "DeathTransform", new Vector3(0, -1.5f, 0));
+        return s;
+    }
+
+    /// <summary>A pooled enemy: its controller kind (with NavMeshAgent) and Enemy; dead hit zones go to the Ignore Raycast layer.</summary>
+    static GameObject Enemy<T>(string name, float walkSpeed, float runSpeed) where T : GenericController
+    {
+        GameObject e = Prefab(name);
+        T controller = e.AddComponent<T>();
+        e.AddComponent<Enemy>().healthBarOffset = new Vector3(0, 2.2f, 0);
+        Set(controller, "factory", Child(e, "Factory").AddComponent<GameObjectFactory>());
+        Set(Get(controller, "properties"), "walkSpeed", walkSpeed, "runSpeed", runSpeed, "attackSpeedMultiplier", 1f);
+        if (controller is HumanoidController) Set(Get(controller, "properties"), "crawlSpeed", walkSpeed / 2);
+        Set(Get(controller, "model"), "ignoreRaycastLayer", Set(new SingleUnityLayer(), "m_LayerIndex", 2), "defaultLayer", new SingleUnityLayer());
+        return e;
+    }
+
+    static GameObject Prefab(string name)
+    {
+        GameObject p = EngineHost.CreatePrefab(name);
+        prefabs.Add(p);
+        return p;
+    }
+
+    /// <summary>A child object: part of the prefab when the parent belongs to one, else a scene object.</summary>
+    static GameObject Child(GameObject parent, string name, Vector3 localPosition = default, bool active = true)
+    {
+        GameObject c = prefabs.Contains(parent.transform.root.gameObject) ? EngineHost.CreatePrefab(name) : new GameObject(name);
+        c.transform.SetParent(parent.transform, false);
+        c.transform.localPosition = localPosition;
+        c.SetActive(active);
+        return c;
+    }
+
+    /// <summary>
+    /// Gives a component's unset serialized GameObject and component fields blank placeholders named after the field
+    /// (children; prefabs for fields named like prefabs; arrays get three), filled the same way.
+    /// </summary>
+    public static T Fill<T>(T c) where T : Component
+    {
+        for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                bool array = f.FieldType.IsArray;
+                Type et = array ? f.FieldType.GetElementType() : f.FieldType;
+                if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(HideInInspector)) || et.IsAbstract
+                    || !(et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)))
+                    continue;
+                object v = f.GetValue(c);
+                if (array ? (v as Array)?.Length > 0 : (Object)v != null)
+                    continue;
+                Array made = Array.CreateInstance(et, array ? 3 : 1);
+                for (int i = 0; i < made.Length; i++)
+                {
+                    GameObject g = f.Name.ToLower().Contains("prefab") ? Prefab(f.Name) : Child(c.gameObject, array ? f.Name + i : f.Name);
+                    made.SetValue(et == typeof(GameObject) ? g : et == typeof(Transform) ? g.transform : Fill(g.AddComponent(et)), i);
+                }
+                f.SetValue(c, array ? made : made.GetValue(0));
+            }
+        return c;
+    }
+
+    static FieldInfo Field(object o, string name)
+    {
+        FieldInfo f = null;
+        for (Type t = o.GetType(); f == null; t = t.BaseType)
+            f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        return f;
+    }
+
+    static object Get(object o, string field) => Field(o, field).GetValue(o);
+
+    /// <summary>Sets serialized fields (private ones too) by name/value pairs, as the inspector would.</summary>
+    static T Set<T>(T o, params object[] pairs)
+    {
+        for (int i = 0; i < pairs.Length; i += 2)
+            Field(o, (string)pairs[i]).SetValue(o, pairs[i + 1]);
+        return o;
+    }
+}
