@@ -57,8 +57,13 @@ namespace UnityEngine
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public void SetTrigger(string name) => triggers.Add(name);
 
-        /// <summary>Back to the default state with default parameters.</summary>
-        public void Rebind() { parameters.Clear(); triggers.Clear(); current = null; info = default; }
+        /// <summary>Back to the default state with default parameters; the bones go back to their pose of the first frame.</summary>
+        public void Rebind()
+        {
+            parameters.Clear(); triggers.Clear(); current = null; info = default;
+            foreach (var b in pose) { b.Key.localPosition = b.Value.Item1; b.Key.localRotation = b.Value.Item2; }
+        }
+        readonly Dictionary<Transform, (Vector3, Quaternion)> pose = new Dictionary<Transform, (Vector3, Quaternion)>();
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => info;
 
@@ -71,6 +76,7 @@ namespace UnityEngine
 
         internal void Tick(float dt)
         {
+            if (pose.Count == 0) foreach (GameObject g in gameObject.Tree(true).Skip(1)) pose[g.transform] = (g.transform.localPosition, g.transform.localRotation);
             State next = states.FirstOrDefault(Holds);
             if (byTrigger && info.normalizedTime < 1 && (next == null || states.IndexOf(next) > states.IndexOf(current))) next = current;
             if (next != current)

@@ -247,6 +247,7 @@ namespace UnityEngine
 
         static object Remap(object v, Dictionary<object, object> map)
         {
+            if (v is LOD lod) return new LOD(lod.screenRelativeTransitionHeight, (Renderer[])Remap(lod.renderers, map));
             if (v == null || v is string || v.GetType().IsValueType) return v;
             if (map.TryGetValue(v, out object m)) return m;
             switch (v)
