@@ -16,6 +16,17 @@ public class AdManager : SingletonMonoBehavior<AdManager>
 
     public bool watchedRewardAD;
 
+    void Awake()
+    {
+        // Kept across scenes like the other singletons the first scene holds.
+        if (Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        DontDestroyOnLoad(gameObject);
+    }
+
     void Start()
     {
         // The banner stays up across scenes until a HideAdBanner hides it.
