@@ -46,9 +46,4 @@ public class BuyGoldWithGemSubPanel : MonoBehaviour
         gameObject.SetActive(false);
         onBought();
     }
-
-    public void CloseButton()
-    {
-        gameObject.SetActive(false);
-    }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position { get; internal set; }
-        public float distance { get; internal set; }
-        public bool hit { get; internal set; }
     }
 
     public static class NavMesh
@@ -15,7 +13,7 @@ namespace UnityEngine.AI
         /// <summary>The world is one flat walkable area, so every point is its own nearest navmesh point.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, distance = 0, hit = true };
+            hit = new NavMeshHit { position = sourcePosition };
             return true;
         }
     }

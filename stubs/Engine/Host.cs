@@ -74,7 +74,6 @@ namespace UnityEngine
         public static void AddResource(string path, Object obj) => resources[path] = obj;
 
         public static void SetKey(KeyCode key, bool down) => Input.Set(key, down);
-        public static void SetMouseButton(int button, bool down) => Input.Set(KeyCode.Mouse0 + button, down);
         public static Vector3 MousePosition { get => Input.mousePosition; set => Input.mousePosition = value; }
     }
 

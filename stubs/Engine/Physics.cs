@@ -13,9 +13,9 @@ namespace UnityEngine
         internal bool Active => enabled && !destroyed && go.Live;
         /// <summary>World-space axis-aligned box around the collider.</summary>
         internal virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-        internal virtual bool Hit(Ray ray, out float distance, out Vector3 normal)
+        internal virtual bool Hit(Ray ray, out float distance)
         {
-            Bounds b = bounds; distance = 0; normal = Vector3.zero;
+            Bounds b = bounds; distance = 0;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
             for (int i = 0; i < 3; i++)
             {
@@ -23,7 +23,7 @@ namespace UnityEngine
                 if (Math.Abs(d) < 1e-8f) { if (o < lo || o > hi) return false; continue; }
                 float t1 = (lo - o) / d, t2 = (hi - o) / d;
                 if (t1 > t2) (t1, t2) = (t2, t1);
-                if (t1 > near) { near = t1; normal = Vector3.zero; normal[i] = d > 0 ? -1 : 1; }
+                if (t1 > near) near = t1;
                 far = Math.Min(far, t2);
                 if (near > far) return false;
             }
@@ -58,15 +58,14 @@ namespace UnityEngine
         public float radius = 0.5f;
         float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
         internal override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * WorldRadius * 2);
-        internal override bool Hit(Ray ray, out float distance, out Vector3 normal)
+        internal override bool Hit(Ray ray, out float distance)
         {
             Vector3 c = transform.TransformPoint(center), oc = ray.origin - c;
             float r = WorldRadius, b = Vector3.Dot(oc, ray.direction), disc = b * b - (oc.sqrMagnitude - r * r);
-            distance = 0; normal = Vector3.zero;
+            distance = 0;
             if (disc < 0) return false;
             distance = -b - (float)Math.Sqrt(disc);
             if (distance < 0) return false; // behind, or the ray starts inside
-            normal = (ray.GetPoint(distance) - c).normalized;
             return true;
         }
     }
@@ -102,14 +101,11 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Transform transform => collider?.transform;
         public Rigidbody rigidbody => collider?.attachedRigidbody;
@@ -136,10 +132,10 @@ namespace UnityEngine
             hitInfo = default;
             float best = maxDistance;
             foreach (Collider c in AllColliders())
-                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Hit(ray, out float d, out Vector3 n) && d <= best)
+                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Hit(ray, out float d) && d <= best)
                 {
                     best = d;
-                    hitInfo = new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = c };
+                    hitInfo = new RaycastHit { point = ray.GetPoint(d), collider = c };
                 }
             return hitInfo.collider != null;
         }
@@ -182,8 +178,7 @@ namespace UnityEngine
                     if (trigger) Send(a, b, enter ? "OnTriggerEnter" : "OnTriggerStay", x => x);
                     else
                     {
-                        Vector3 rel = (ra?.velocity ?? Vector3.zero) - (rb?.velocity ?? Vector3.zero);
-                        Send(a, b, enter ? "OnCollisionEnter" : "OnCollisionStay", x => new Collision { collider = x, relativeVelocity = rel });
+                        Send(a, b, enter ? "OnCollisionEnter" : "OnCollisionStay", x => new Collision { collider = x });
                         // A dynamic body whose move made it meet the other collider goes back and stops (one that started inside passes).
                         foreach (var (body, own, other) in new[] { (ra, a, b), (rb, b, a) })
                         {

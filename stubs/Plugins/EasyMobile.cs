@@ -71,7 +71,6 @@ namespace EasyMobile
     {
         /// <summary>What the share sheet was last given: the saved image's path and the message.</summary>
         public static string LastSharedPath { get; private set; }
-        public static string LastSharedMessage { get; private set; }
 
         /// <summary>Saves the image as filename.png under Application.persistentDataPath and records it with the message.</summary>
         public static void ShareTexture2D(Texture2D texture, string filename, string message, string subject = "")
@@ -79,7 +78,6 @@ namespace EasyMobile
             string path = Path.Combine(Application.persistentDataPath, filename + ".png");
             File.WriteAllBytes(path, texture.EncodeToPNG());
             LastSharedPath = path;
-            LastSharedMessage = message;
             Debug.Log("Shared " + path + ": " + message);
         }
     }

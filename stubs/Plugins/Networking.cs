@@ -227,7 +227,6 @@ namespace UnityEngine.Networking
                 isNetworkError = failure != null && !httpError;
                 isHttpError = httpError;
                 isDone = true;
-                operation.progress = 1f;
                 operation.isDone = true;
             }
         }
