@@ -28,12 +28,13 @@ public class GameObjectFactory : MonoBehaviour
     }
 
     /// <summary>
-    /// Deactivates the model and keeps it as a spare under this factory.
+    /// Deactivates the model and keeps it as a spare outside the enemy, across loads like the pooled enemy.
     /// </summary>
     public void DecommissionModel(GameObject model)
     {
         model.SetActive(false);
-        model.transform.parent = transform;
+        model.transform.parent = null;
+        DontDestroyOnLoad(model);
 
         Stack<GameObject> stack;
         if (!spares.TryGetValue(model.name, out stack))

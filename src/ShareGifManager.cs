@@ -197,6 +197,7 @@ public class ShareGifManager : MonoBehaviour
         if (exportedSSPath != null)
         {
             DoShare();
+            isShareButtonPressed = false;
             return;
         }
     }

@@ -72,7 +72,9 @@ namespace Tests
             go.transform.position = position;
             go.SetActive(false);
             T c = go.AddComponent<T>();
-            Set(c, ("factory", new GameObject("Factory").AddComponent<GameObjectFactory>()));
+            var factory = new GameObject("Factory");
+            factory.transform.SetParent(go.transform);
+            Set(c, ("factory", factory.AddComponent<GameObjectFactory>()));
             Set(Get(c, "model"), ("modelPrefab", prefab), ("loadAutomatically", true), ("ignoreRaycastLayer", Layer(2)), ("defaultLayer", Layer(0)));
             object p = Get(c, "properties");
             Set(p, ("walkSpeed", 2f), ("runSpeed", 4f), ("walkSpeedMultiplier", 1f), ("runSpeedMultiplier", 1f), ("attackSpeedMultiplier", 1f));
@@ -171,9 +173,9 @@ namespace Tests
             Assert.Empty(Bools(h));
             Assert.True(RayHitsBody(h));
 
-            // Another model: the old one waits inactive in the factory and comes back for its prefab's name.
+            // Another model: the old one waits inactive outside the enemy and comes back for its prefab's name.
             h.ReloadModel(ModelPrefab("runner"));
-            Assert.Equal((false, "Factory", "runner"), (model.activeSelf, model.transform.parent.name, Anim(h).name));
+            Assert.Equal((false, null, "runner"), (model.activeSelf, model.transform.parent, h.GetComponentInChildren<Animator>(true).name));
             h.ReloadModel(walker);
             Assert.Equal((model, true, h.transform), (Anim(h).gameObject, model.activeSelf, model.transform.parent));
             AssertNoExceptions();

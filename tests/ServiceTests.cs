@@ -27,6 +27,13 @@ namespace Tests
             Advertisement.Banner.Hide();
         }
 
+        public override void Dispose()
+        {
+            Advertisement.Ready = true;
+            Advertisement.Result = ShowResult.Finished;
+            base.Dispose();
+        }
+
         /// <summary>Builds a scene as its file would (components wake after the builder) and steps its first frame.</summary>
         static void Scene(Action build)
         {
@@ -57,6 +64,16 @@ namespace Tests
             Assert.True(heard);
             Assert.True(ads.watchedRewardAD);
             Assert.Equal(new[] { "rewardedVideo", "rewardedVideo" }, Advertisement.Shown);
+
+            // A skipped video is no reward; with none ready nothing is shown.
+            Advertisement.Result = ShowResult.Skipped;
+            Assert.Equal(1, ads.DisplayRewardedVideo(ok => heard = ok));
+            Assert.False(heard);
+            Assert.False(ads.watchedRewardAD);
+            Advertisement.Ready = false;
+            Assert.Equal(0, ads.DisplayRewardedVideo(ok => heard = true));
+            Assert.False(heard);
+            Assert.Equal(3, Advertisement.Shown.Count);
 
             Add<HideAdBanner>("HideAdBanner");
             Assert.False(Advertisement.Banner.Visible);
@@ -110,6 +127,16 @@ namespace Tests
             Assert.Equal(52, Diamonds);
             Assert.True(panel.activeSelf);
             Assert.Equal(1, Count("GameAnalytics event design:RewardVideo:WatchedSuccessfulRewardsGiven"));
+
+            // A video that fails pays nothing; with none ready the button hides.
+            panel.SetActive(false);
+            Advertisement.Result = ShowResult.Failed;
+            freeVideo.activeObj.GetComponentInChildren<Button>().onClick.Invoke();
+            EngineHost.Run(0.2f);
+            Assert.Equal((52, false), (Diamonds, panel.activeSelf));
+            Advertisement.Ready = false;
+            EngineHost.Step();
+            Assert.Equal((false, true), (freeVideo.activeObj.activeSelf, freeVideo.inactiveObj.activeSelf));
             AssertNoExceptions();
         }
 
@@ -298,7 +325,10 @@ namespace Tests
             share.ProcessUploadShare();
             Assert.Equal(Path.Combine(Application.persistentDataPath, "shareImg.png"), MobileNativeShare.LastSharedPath);
             Assert.Equal(png, File.ReadAllBytes(MobileNativeShare.LastSharedPath));
-            Assert.Equal(1, Count("GameAnalytics event design:Sharing:ShareButtonClicked"));
+            File.Delete(MobileNativeShare.LastSharedPath);
+            share.ProcessUploadShare();
+            Assert.True(File.Exists(MobileNativeShare.LastSharedPath));
+            Assert.Equal(2, Count("GameAnalytics event design:Sharing:ShareButtonClicked"));
             AssertNoExceptions();
         }
 

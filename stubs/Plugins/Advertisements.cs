@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): always ready; a shown ad is recorded and reported Finished, banner visibility is recorded.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): ready, and a shown ad is recorded and reported Finished, unless a test sets Ready or Result; banner visibility is recorded.
 using System;
 using System.Collections.Generic;
 
@@ -16,16 +16,20 @@ namespace UnityEngine.Advertisements
         /// <summary>Placement ids of the ads shown, in order.</summary>
         public static readonly List<string> Shown = new List<string>();
 
-        public static bool IsReady() => true;
-        public static bool IsReady(string placementId) => true;
+        /// <summary>Whether an ad is ready to show, and how a shown ad ends; a test's own call may change either.</summary>
+        public static bool Ready = true;
+        public static ShowResult Result = ShowResult.Finished;
+
+        public static bool IsReady() => Ready;
+        public static bool IsReady(string placementId) => Ready;
 
         public static void Show(string placementId) => Show(placementId, null);
 
-        /// <summary>The ad plays at once and reports Finished.</summary>
+        /// <summary>The ad plays at once and reports Result.</summary>
         public static void Show(string placementId, ShowOptions showOptions)
         {
             Shown.Add(placementId);
-            showOptions?.resultCallback?.Invoke(ShowResult.Finished);
+            showOptions?.resultCallback?.Invoke(Result);
         }
 
         public static class Banner

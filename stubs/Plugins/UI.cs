@@ -1,10 +1,12 @@
 // Stand-in for Unity's UI (uGUI) widgets and UnityEvents: plain components holding their values, no drawing or layout.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
+    [Serializable]
     public class UnityEvent
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
