@@ -72,6 +72,29 @@ IGameWorldEventListener<UpgradeArmorEvent>, IGameWorldEventListener<UpgradeWeapo
         GameWorldEvent<RepairArmorEvent>.AddListener(this);
         GameWorldEvent<UpgradeArmorEvent>.AddListener(this);
         GameWorldEvent<UpgradeWeaponEvent>.AddListener(this);
+
+        // One row for each enabled achievement, handed its data; Update refreshes them while isDirty is set.
+        achlist = new List<AchievementSinglePanelItem>();
+        foreach (GDEAchievementsData dat in GameData.Instance.achievementsdata.Values)
+        {
+            if (dat.enabled == false)
+                continue;
+            AchievementSinglePanelItem row = Instantiate(achprefab).GetComponent<AchievementSinglePanelItem>();
+            row.transform.SetParent(container, false);
+            row.achdat = dat;
+            achlist.Add(row);
+        }
+    }
+
+    void Update()
+    {
+        if (!isDirty)
+            return;
+        bool claimable = false;
+        foreach (AchievementSinglePanelItem row in achlist)
+            claimable |= row.DoInit();
+        Util.SetActiveEx(externalRedDot, claimable);
+        isDirty = false;
     }
 
     void OnDestroy()

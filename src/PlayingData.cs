@@ -5,13 +5,16 @@ using Selnetix.UnityEngine;
 /// The player's progress and wallet, kept across scenes. Coins, diamonds and rank live in
 /// PlayerPrefs; the selected level and area last for the session.
 /// </summary>
-public class PlayingData : SingletonMonoBehavior<PlayingData>
+public class PlayingData : SingletonMonoBehavior<PlayingData>, IGameWorldEventListener<WorldMapAreaSelectedEvent>
 {
     /// <summary>
     /// Arcade level chosen in the menu; -1 while none is chosen.
     /// </summary>
     public int SelectedLevelNumber = -1;
 
+    /// <summary>
+    /// The endless area, set by the world map's area buttons (WorldMapAreaSelectedEvent).
+    /// </summary>
     public WorldMapAreaSelectedEvent.AREA worldMapSelectedArea;
 
     void Awake()
@@ -22,6 +25,17 @@ public class PlayingData : SingletonMonoBehavior<PlayingData>
             return;
         }
         DontDestroyOnLoad(gameObject);
+        GameWorldEvent<WorldMapAreaSelectedEvent>.AddListener(this);
+    }
+
+    void OnDestroy()
+    {
+        GameWorldEvent<WorldMapAreaSelectedEvent>.RemoveListener(this);
+    }
+
+    void IGameWorldEventListener<WorldMapAreaSelectedEvent>.Handle(IGameWorldEvent<WorldMapAreaSelectedEvent> evt)
+    {
+        worldMapSelectedArea = evt.GetData().Area;
     }
 
     /// <summary>

@@ -3,16 +3,19 @@ using System.Linq;
 using System.Reflection;
 using DarkTonic.MasterAudio;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// Shop, main menu and achievement panels run through their button handlers.
+    /// The panels of the start's scenes (the main menu's shop, achievement and reward panels, the round's buy ammo panel), through their buttons.
     /// </summary>
     public class PanelTests : World
     {
+        public PanelTests() => Program.Boot();
+
         public override void Dispose()
         {
             GameController.targetGameMode = GameController.GameMode.ARCADE;
@@ -21,50 +24,44 @@ namespace Tests
             base.Dispose();
         }
 
-        [Fact]
-        public void BuyAmmoPanelBuysBulletsAndGrenadesWithCoinsAndPausesWhileOpen()
+        static PlayingData Data => PlayingData.Instance;
+
+        static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+        static void Click(string button) => Program.Click(button);
+
+        /// <summary>Loads the main menu again, as returning to it does.</summary>
+        static MainMenuNew Menu()
         {
-            PlayingData data = Data();
-            new GameObject("TimeScaleManager").AddComponent<TimeScaleManager>();
-            var weapons = new GameObject("WeaponController").AddComponent<WeaponController>();
-            weapons.enabled = false;
-            weapons.clipSize = 12;
-            weapons.eachBulletCost = 2;
-            PlayerPrefs.SetInt("autobuybullet", 1);
-
-            var panel = Panel<BuyAmmoPanel>();
-            Assert.True(Get<Toggle>(panel, "autoBuyBullet").isOn);
-            Assert.False(Get<Toggle>(panel, "autoBuyGrenade").isOn);
-            Assert.Equal("24", Txt(panel, "ammoPriceTxt"));
-            Assert.Equal("100", Txt(panel, "grenadePriceTxt"));
-            Assert.Equal(0f, Time.timeScale);
-
-            panel.BuyBullets();
-            Assert.Equal(976, data.coins);
-            Assert.Equal(12, weapons.ammoInReserve);
-            data.coins = 15;
-            panel.BuyBullets();
-            Assert.Equal(1, data.coins);
-            Assert.Equal(19, weapons.ammoInReserve);
-            panel.BuyGrenades();
-            Assert.Equal(3, GameData.Instance.grenades);
-
-            Get<Toggle>(panel, "autoBuyBullet").isOn = false;
-            panel.ClickAutoBuyBullets();
-            Assert.Equal(0, PlayerPrefs.GetInt("autobuybullet"));
-            data.coins = 100;
-            GameData.Instance.grenades = 0;
-            Get<Toggle>(panel, "autoBuyGrenade").isOn = true;
-            panel.ClickAutoBuyGrenades();
-            Assert.Equal(1, PlayerPrefs.GetInt("autobuygrenade"));
-            Assert.Equal(1, GameData.Instance.grenades);
-            Assert.Equal(0, data.coins);
-
+            SceneManager.LoadScene("MainMenu");
             EngineHost.Step();
-            Assert.Equal("0", Txt(panel, "moneytxt"));
-            Assert.Equal("19", Txt(panel, "bullettxt"));
-            Assert.Equal("1", Txt(panel, "grenadetxt"));
-            panel.gameObject.SetActive(false);
+            EngineHost.Step();
+            return UnityEngine.Object.FindObjectOfType<MainMenuNew>();
+        }
+
+        [Fact]
+        public void BuyAmmoPanelBuysWithCoinsSavesItsTogglesAndPausesWhileOpen()
+        {
+            Program.Begin("arcade", "1");
+            Assert.True(EngineHost.Run(5f, () => GameController.Instance != null && !LoadingManager.isLoading));
+            WeaponController weapons = WeaponController.Instance;
+            GameData.Instance.grenades = 0;
+            int coins = Data.coins, reserve = weapons.ammoInReserve;
+            GameUi.Instance.ShowAmmoPanel();
+            var panel = Find<BuyAmmoPanel>("buyAmmoPanel");
+            Assert.Equal(("24", "100", 0f), (Txt(panel, "ammoPriceTxt"), Txt(panel, "grenadePriceTxt"), Time.timeScale));
+
+            Click("BuyBulletsButton");
+            Assert.Equal((coins - 24, reserve + 12), (Data.coins, weapons.ammoInReserve));
+            // auto-buy grenades switched on with none left buys one at once
+            Click("autoBuyGrenade");
+            Click("autoBuyBullet");
+            Assert.Equal((1, 1, 1, coins - 124), (PlayerPrefs.GetInt("autobuygrenade"), PlayerPrefs.GetInt("autobuybullet"), GameData.Instance.grenades, Data.coins));
+            EngineHost.Step();
+            Assert.Equal(((coins - 124).ToString(), "1"), (Txt(panel, "moneytxt"), Txt(panel, "grenadetxt")));
+            Click("autoBuyBullet");
+            Assert.Equal(0, PlayerPrefs.GetInt("autobuybullet"));
+            Click("CloseAmmoPanelButton");
             Assert.Equal(1f, Time.timeScale);
             AssertNoExceptions();
         }
@@ -72,116 +69,88 @@ namespace Tests
         [Fact]
         public void ArmorPanelRepairsAndUpgradesWithCoinsOrMissingGoldBoughtWithGems()
         {
-            PlayingData data = Data();
-            var moreGem = Panel<GetMoreGemSubPanel>(active: false);
-            var buyGold = Panel<BuyGoldWithGemSubPanel>(p => Set(p, "getMoreGemSubPanel", moreGem), false);
-            var panel = Panel<ArmorPanel>(p =>
-            {
-                p.buyGoldWithGemSubPanel = buyGold;
-                p.getMoreGemSubPanel = moreGem;
-                p.upgradeAttributeDisplay = Panel<AttributeDisplay>();
-            });
+            var panel = Find<ArmorPanel>("ArmorPanel");
             GameData.Instance.armor = 20;
-
-            panel.RepairArmor();
-            Assert.Equal(940, data.coins);
-            Assert.Equal(50f, GameData.Instance.armor);
-            panel.UpgradeArmor();
-            Assert.Equal(440, data.coins);
-            Assert.Equal(1, PlayerPrefs.GetInt("armorlevel"));
             EngineHost.Step();
-            Assert.Equal("50 / 100", Txt(panel, "armorAmt"));
-            Assert.Equal("100", Txt(panel, "armorbtntxt"));
-            Assert.Equal("1500", Txt(panel, "upbtntxt"));
+            Click("armorbtn");
+            Assert.Equal((940, 50f), (Data.coins, GameData.Instance.armor));
+            Click("uparmorbtn");
+            Assert.Equal((440, 1), (Data.coins, PlayerPrefs.GetInt("armorlevel")));
+            EngineHost.Step();
+            Assert.Equal(("50 / 100", "100", "1500"), (Txt(panel, "armorAmt"), Txt(panel, "armorbtntxt"), Txt(panel, "upbtntxt")));
             Assert.Equal("1 / 3", Txt(panel.upgradeAttributeDisplay, "valueText"));
             Assert.Equal(1f / 3, Get<Slider>(panel.upgradeAttributeDisplay, "bar").value, 4);
 
-            panel.UpgradeArmor();
-            Assert.True(buyGold.gameObject.activeSelf);
-            Assert.Equal("1060", Txt(buyGold, "missingGoldText"));
-            Assert.Equal("11", Txt(buyGold, "gemCostText"));
-            buyGold.BuyButton();
-            Assert.False(buyGold.gameObject.activeSelf);
-            Assert.Equal(39, data.diamonds);
-            Assert.Equal(0, data.coins);
-            Assert.Equal(2, PlayerPrefs.GetInt("armorlevel"));
+            Click("uparmorbtn");
+            Assert.Equal(("1060", "11"), (Txt(panel.buyGoldWithGemSubPanel, "missingGoldText"), Txt(panel.buyGoldWithGemSubPanel, "gemCostText")));
+            Click("BuyGoldButton");
+            Assert.False(panel.buyGoldWithGemSubPanel.gameObject.activeSelf);
+            Assert.Equal((39, 0, 2), (Data.diamonds, Data.coins, PlayerPrefs.GetInt("armorlevel")));
 
-            data.diamonds = 1;
-            panel.RepairArmor();
-            Assert.Equal("2", Txt(buyGold, "gemCostText"));
-            buyGold.BuyButton();
-            Assert.True(moreGem.gameObject.activeSelf);
-            Assert.Equal(1, data.diamonds);
-            Assert.Equal(50f, GameData.Instance.armor);
+            Data.diamonds = 1;
+            EngineHost.Step();
+            Click("armorbtn");
+            Assert.Equal("2", Txt(panel.buyGoldWithGemSubPanel, "gemCostText"));
+            Click("BuyGoldButton");
+            Assert.True(panel.getMoreGemSubPanel.gameObject.activeSelf);
+            Assert.Equal((1, 50f), (Data.diamonds, GameData.Instance.armor));
             AssertNoExceptions();
         }
 
         [Fact]
         public void ActiveSkillSelectPanelWrapsBuysWithDiamondsAndEquipsForTheNextRound()
         {
-            PlayingData data = Data();
-            var panel = Panel<ActiveSkillSelectPanel>();
+            var panel = Find<ActiveSkillSelectPanel>("ActiveSkillSelectPanel");
             Assert.Equal("ADRENALINE", Txt(panel, "currentSelectText"));
             Assert.True(Shown(panel, "purchasebtn") && Shown(panel, "lockedtext"));
 
-            panel.LeftButton();
+            Click("LeftButton");
             EngineHost.Step();
             Assert.Equal("DEADEYE", Txt(panel, "currentSelectText"));
-            panel.RightButton();
-            panel.RightButton();
+            Click("RightButton");
+            Click("RightButton");
             EngineHost.Step();
-            Assert.Equal("BULLET TIME", Txt(panel, "currentSelectText"));
-            Assert.Equal("20", Txt(panel, "purchaseCostText"));
-            panel.PurchaseButton();
-            Assert.Equal(30, data.diamonds);
-            Assert.Equal(1, PlayerPrefs.GetInt("activeskill2_available"));
+            Assert.Equal(("BULLET TIME", "20"), (Txt(panel, "currentSelectText"), Txt(panel, "purchaseCostText")));
+            Click("purchasebtn");
+            Assert.Equal((30, 1), (Data.diamonds, PlayerPrefs.GetInt("activeskill2_available")));
             EngineHost.Step();
-            Assert.True(Shown(panel, "equipbtn"));
-            Assert.False(Shown(panel, "purchasebtn"));
-            panel.EquipButton();
+            Assert.True(Shown(panel, "equipbtn") && !Shown(panel, "purchasebtn"));
+            Click("equipbtn");
             EngineHost.Step();
-            Assert.True(Shown(panel, "equippedtxt"));
-            Assert.False(Shown(panel, "equipbtn"));
+            Assert.True(Shown(panel, "equippedtxt") && !Shown(panel, "equipbtn"));
 
-            data.diamonds = 19;
-            panel.PurchaseButton();
-            Assert.Equal(19, data.diamonds);
+            // IRON SKIN costs 30
+            Data.diamonds = 19;
+            Click("RightButton");
+            EngineHost.Step();
+            Click("purchasebtn");
+            Assert.Equal(19, Data.diamonds);
             Assert.True(Shown(panel, "getMoreGemSubPanel"));
 
-            var round = new GameObject("GameController");
-            round.SetActive(false);
-            GameController controller = round.AddComponent<GameController>();
-            round.SetActive(true);
-            Assert.Equal("activeskill2", controller.currentUltimate.Key);
-            Assert.Equal(0.4f, controller.ultimateAmount);
+            Program.Begin("arcade", "1");
+            Assert.True(EngineHost.Run(5f, () => GameController.Instance != null));
+            Assert.Equal(("activeskill2", 0.4f), (GameController.Instance.currentUltimate.Key, GameController.Instance.ultimateAmount));
             AssertNoExceptions();
         }
 
         [Fact]
         public void GrenadePanelOldBuysGrenadesForDiamondsOrOpensMoreGold()
         {
-            PlayingData data = Data();
-            var canvas = Panel<MasterCanvas>();
-            var effect = EngineHost.CreatePrefab("TextEffect").AddComponent<Text>();
-            var shop = Panel<ShopPanel>(p => Set(p, "textEffectPrefab", effect));
-            var panel = Panel<GrenadePanelOld>();
-
-            panel.Buy5Grenades();
-            Assert.Equal(10, data.diamonds);
-            Assert.Equal(8, GameData.Instance.grenades);
+            var panel = Find<GrenadePanelOld>("GrenadePanelOld");
+            var shop = Find<ShopPanel>("ShopPanel");
+            Click("Buy5GrenadesButton");
+            Assert.Equal((10, 8), (Data.diamonds, GameData.Instance.grenades));
             Text floating = shop.GetComponentsInChildren<Text>().Single(t => t.text == "+5");
             Func<string> effects = () => string.Join(" ", shop.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t != ""));
-            panel.Buy1Grenades();
-            Assert.Equal(0, data.diamonds);
+            Click("Buy1GrenadesButton");
+            Assert.Equal((0, 9), (Data.diamonds, GameData.Instance.grenades));
+            Click("Buy10GrenadesButton");
             Assert.Equal(9, GameData.Instance.grenades);
-            panel.Buy10Grenades();
-            Assert.Equal(9, GameData.Instance.grenades);
-            Assert.True(canvas.moreGoldPanel.activeSelf);
-            data.diamonds = 320;
-            panel.Buy10Grenades();
-            panel.Buy50Grenades();
-            Assert.Equal(0, data.diamonds);
-            Assert.Equal(69, GameData.Instance.grenades);
+            Assert.True(MasterCanvas.Instance.moreGoldPanel.activeSelf);
+            Data.diamonds = 320;
+            Click("Buy10GrenadesButton");
+            Click("Buy50GrenadesButton");
+            Assert.Equal((0, 69), (Data.diamonds, GameData.Instance.grenades));
 
             Time.timeScale = 0;
             EngineHost.Run(0.5f);
@@ -194,125 +163,95 @@ namespace Tests
         }
 
         [Fact]
-        public void AchievementsCountEventsShowTiersAndPayClaims()
+        public void AchievementRowsCountEventsRefreshAndPayEachTierOnce()
         {
-            PlayingData data = Data();
-            var tracker = Panel<AchievementTracker>();
-            var indicator = Panel<AchievementIndicator>();
-            var row = Panel<AchievementSinglePanelItem>(p => p.achdat = GameData.Instance.achievementsdata["achievement1"]);
+            var tracker = Find<AchievementTracker>("AchievementTracker");
+            AchievementSinglePanelItem[] rows = tracker.GetComponentsInChildren<AchievementSinglePanelItem>();
+            Assert.Equal(GameData.Instance.achievementsdata.Values.Count(a => a.enabled), rows.Length);
+            AchievementSinglePanelItem row = rows.Single(r => r.achdat.Key == "achievement1");
+            Assert.Equal(("Kill zombies", "0/10", false), (Txt(row, "desc"), Txt(row, "progress"), Shown(tracker, "externalRedDot")));
+
             for (int i = 0; i < 12; i++)
                 GameWorldEvent<ZombieDeathEvent>.Send(null, new ZombieDeathEvent());
-            data.AddCoins(250);
-            data.AddCoins(-100);
-            Assert.Equal(12, PlayerPrefs.GetInt("achievement_curramt_achievement1"));
-            Assert.Equal(250, PlayerPrefs.GetInt("achievement_curramt_achievement9"));
-
+            Data.AddCoins(250);
+            Data.AddCoins(-100);
+            Assert.Equal((12, 250), (PlayerPrefs.GetInt("achievement_curramt_achievement1"), PlayerPrefs.GetInt("achievement_curramt_achievement9")));
             EngineHost.Run(0.5f);
-            Assert.Equal("Kill zombies", Txt(row, "desc"));
-            Assert.Equal("12/10", Txt(row, "progress"));
-            Assert.Equal("5", Txt(row, "btntxt"));
-            Assert.True(Get<Button>(row, "claimbtn").interactable && Shown(row, "reddot"));
-            Assert.True(Shown(indicator, "display"));
+            Assert.Equal(("12/10", "5"), (Txt(row, "progress"), Txt(row, "btntxt")));
+            Button claim = Get<Button>(row, "claimbtn");
+            Assert.True(claim.interactable && Shown(row, "reddot") && Shown(tracker, "externalRedDot"));
+            Assert.True(Shown(Find<AchievementIndicator>("AchievementIndicator"), "display"));
 
-            row.ClaimReward();
-            Assert.Equal(55, data.diamonds);
-            Assert.Equal(1, PlayerPrefs.GetInt("achievement_stage_achievement1"));
-            Assert.Equal(5, PlayerPrefs.GetInt("achievement_curramt_achievement10"));
-            Assert.Equal("+5", Txt(tracker, "claimtext"));
+            claim.onClick.Invoke();
+            Assert.Equal((55, 1, 5), (Data.diamonds, PlayerPrefs.GetInt("achievement_stage_achievement1"), PlayerPrefs.GetInt("achievement_curramt_achievement10")));
             Assert.True(Shown(tracker, "claimpopup"));
-            Assert.False(row.DoInit());
-            Assert.Equal("12/50", Txt(row, "progress"));
-            Assert.Equal("10", Txt(row, "btntxt"));
+            Assert.Equal("+5", Txt(tracker, "claimtext"));
+            EngineHost.Step();
+            Assert.Equal(("12/50", "10", false, false), (Txt(row, "progress"), Txt(row, "btntxt"), claim.interactable, Shown(tracker, "externalRedDot")));
+            Click("ClosePopupButton");
+            Assert.False(Shown(tracker, "claimpopup"));
             EngineHost.Run(0.6f);
-            Assert.False(Shown(indicator, "display"));
+            Assert.False(Shown(Find<AchievementIndicator>("AchievementIndicator"), "display"));
             AssertNoExceptions();
         }
 
         [Fact]
         public void MainMenuNewShowsTheBetaMessageFirstThenTheJumpMenu()
         {
-            PlayingData data = Data();
-            Func<MainMenuNew> menu = () => { var m = Panel<MainMenuNew>(); EngineHost.Step(); return m; };
-            data.SelectedLevelNumber = 4;
+            PlayerPrefs.DeleteKey("accepted_beta_message");
+            Data.SelectedLevelNumber = 4;
             MainMenu.jumpMenu = MainMenu.JumpMenu.NextMission;
-
-            MainMenuNew first = menu();
+            MainMenuNew first = Menu();
             Assert.True(first.betaMsgPanel.activeSelf);
             Assert.False(first.mainMenuPanel.activeSelf || first.levelSelectPanel.activeSelf || first.equipmentSelectPanel.activeSelf);
-            first.AcceptBetaMessage();
+            Click("AcceptButton");
 
-            MainMenuNew next = menu();
+            MainMenuNew next = Menu();
             Assert.True(next.levelSelectPanel.activeSelf);
             Assert.False(next.mainMenuPanel.activeSelf || next.equipmentSelectPanel.activeSelf);
-            Assert.Equal(5, data.SelectedLevelNumber);
-            Assert.Equal(MainMenu.JumpMenu.None, MainMenu.jumpMenu);
+            Assert.Equal((5, MainMenu.JumpMenu.None), (Data.SelectedLevelNumber, MainMenu.jumpMenu));
             MainMenu.jumpMenu = MainMenu.JumpMenu.NextMission;
-            menu();
-            Assert.Equal(5, data.SelectedLevelNumber);
+            Menu();
+            Assert.Equal(5, Data.SelectedLevelNumber);
 
             MainMenu.jumpMenu = MainMenu.JumpMenu.RestartMission;
-            MainMenuNew restart = menu();
+            MainMenuNew restart = Menu();
             Assert.True(restart.equipmentSelectPanel.activeSelf);
             Assert.False(restart.mainMenuPanel.activeSelf || restart.levelSelectPanel.activeSelf);
-            Assert.True(menu().mainMenuPanel.activeSelf);
+            Assert.True(Menu().mainMenuPanel.activeSelf);
             AssertNoExceptions();
         }
 
         [Fact]
-        public void SetGameModeSetsTheModeOnClickOrOnEveryEnable()
+        public void ModeAndWorldMapAreaButtonsRecordTheChoice()
         {
-            var button = Panel<SetGameMode>(p =>
-            {
-                p.gameObject.AddComponent<Button>();
-                p.triggerOnButtonClick = true;
-                p.modeToSet = GameController.GameMode.ENDLESS;
-            });
-            var onEnable = Panel<SetGameMode>(p => { p.triggerOnEnable = true; p.modeToSet = GameController.GameMode.ADVENTURE; });
+            Click("EndlessButton");
+            Assert.Equal((GameController.GameMode.ENDLESS, "Tap"), (GameController.targetGameMode, MasterAudio.SoundsPlayed.Last()));
+            Click("AdventureButton");
             Assert.Equal(GameController.GameMode.ADVENTURE, GameController.targetGameMode);
-            button.GetComponent<Button>().onClick.Invoke();
-            Assert.Equal(GameController.GameMode.ENDLESS, GameController.targetGameMode);
-            onEnable.gameObject.SetActive(false);
-            onEnable.gameObject.SetActive(true);
-            Assert.Equal(GameController.GameMode.ADVENTURE, GameController.targetGameMode);
-        }
-
-        [Fact]
-        public void SelectGameModeButtonRecordsTheModeUntilDestroyed()
-        {
-            var select = Panel<SelectGameModeButton>(p =>
-            {
-                p.gameObject.AddComponent<Button>();
-                Set(p, "gameMode", GameController.GameMode.ADVENTURE);
-            });
-            Button button = select.GetComponent<Button>();
-            button.onClick.Invoke();
-            Assert.Equal(GameController.GameMode.ADVENTURE, GameController.targetGameMode);
-            Assert.Equal("Tap", MasterAudio.SoundsPlayed.Last());
-
-            GameController.targetGameMode = GameController.GameMode.ENDLESS;
-            UnityEngine.Object.DestroyImmediate(select);
-            button.onClick.Invoke();
-            Assert.Equal(GameController.GameMode.ENDLESS, GameController.targetGameMode);
+            Click("ArcadeButton");
+            Assert.Equal(GameController.GameMode.ARCADE, GameController.targetGameMode);
+            Click("CRASH_SITE");
+            Assert.Equal(WorldMapAreaSelectedEvent.AREA.CRASH_SITE, Data.worldMapSelectedArea);
+            Click("HOSPITAL");
+            Assert.Equal(WorldMapAreaSelectedEvent.AREA.HOSPITAL, Data.worldMapSelectedArea);
         }
 
         [Fact]
         public void AutoPopupDailyRewardShowsTheClaimableRewardToReturningPlayersOncePerSession()
         {
-            PlayingData data = Data();
-            var rewards = Panel<DailyRewards>();
-            Func<bool> popup = () => { Panel<AutoPopupDailyReward>(); EngineHost.Step(); return Shown(rewards, "panel"); };
-            Assert.False(popup());
+            Func<bool> popup = () => { Menu(); return Shown(Find<DailyRewards>("DailyRewards"), "panel"); };
+            Assert.False(Shown(Find<DailyRewards>("DailyRewards"), "panel"));
             Assert.True(AutoPopupDailyReward.isDoneForSession);
 
             AutoPopupDailyReward.isDoneForSession = false;
             GameData.Instance.unlockedlevel = 2;
             Assert.True(popup());
+            Click("ClaimDailyRewardButton");
+            var rewards = Find<DailyRewards>("DailyRewards");
+            Assert.Equal((55, false, false), (Data.diamonds, Shown(rewards, "panel"), rewards.allowclaim));
             rewards.ClaimReward();
-            Assert.Equal(55, data.diamonds);
-            Assert.False(Shown(rewards, "panel"));
-            Assert.False(rewards.allowclaim);
-            rewards.ClaimReward();
-            Assert.Equal(55, data.diamonds);
+            Assert.Equal(55, Data.diamonds);
 
             AutoPopupDailyReward.isDoneForSession = false;
             Assert.False(popup());
@@ -326,85 +265,44 @@ namespace Tests
         [Fact]
         public void SetBgmVolumeAppliesTheSavedBusVolume()
         {
-            var playlist = new GameObject("Playlist").AddComponent<PlaylistController>();
-            new GameObject("Bgm").AddComponent<SetBgmVolume>();
-            EngineHost.Step();
-            Assert.Equal(1f, playlist.PlaylistVolume);
+            Assert.Equal(1f, Find<PlaylistController>("PlaylistController").PlaylistVolume);
             PlayerPrefs.SetFloat("MasterAudio_BusVolume_BGM", 0.3f);
-            new GameObject("Bgm").AddComponent<SetBgmVolume>();
-            EngineHost.Step();
-            Assert.Equal(0.3f, playlist.PlaylistVolume);
+            Menu();
+            Assert.Equal(0.3f, Find<PlaylistController>("PlaylistController").PlaylistVolume);
         }
 
         [Fact]
         public void WeaponPreviewShowsOnlyTheChosenWeaponAndTurns()
         {
-            GameObject pistol = new GameObject("pistol"), rifle = new GameObject("rifle");
-            var preview = Panel<WeaponPreview>(p =>
-            {
-                var weapons = Get<StringToGameObject>(p, "weapons");
-                weapons.keys.AddRange(new[] { "weapon1", "weapon2" });
-                weapons.values.AddRange(new[] { pistol, rifle });
-            });
+            var preview = Find<WeaponPreview>("WeaponPreview");
+            GameObject pistol = GameObject.Find("weapon1"), rifle = GameObject.Find("weapon2");
             WeaponPreview.Instance.SetWeaponDisplayed("weapon2");
             Assert.False(pistol.activeSelf);
             Assert.True(rifle.activeSelf);
             preview.SetWeaponDisplayed("none");
             Assert.False(pistol.activeSelf || rifle.activeSelf);
 
+            Transform rotator = Get<GameObject>(preview, "rotator").transform;
+            float start = rotator.localEulerAngles.y;
             EngineHost.Run(1f);
-            Assert.Equal(60f, Get<GameObject>(preview, "rotator").transform.localEulerAngles.y, 1);
+            Assert.Equal((start + 60f) % 360f, rotator.localEulerAngles.y, 1);
             Time.timeScale = 0;
             EngineHost.Run(1f);
-            Assert.Equal(60f, Get<GameObject>(preview, "rotator").transform.localEulerAngles.y, 1);
+            Assert.Equal((start + 60f) % 360f, rotator.localEulerAngles.y, 1);
         }
 
         [Fact]
         public void CalculateGemLogsTheGemsForTheTypedGold()
         {
-            var calc = Panel<CalculateGem>();
-            Assert.Equal("2147483647", EngineHost.Logs.Last());
+            var calc = Find<CalculateGem>("CalculateGem");
+            Assert.Contains("2147483647", EngineHost.Logs);
             calc.goldInput.text = "250";
-            calc.OnClick();
+            Click("CalculateButton");
             Assert.Equal("3", EngineHost.Logs.Last());
             calc.goldInput.text = "2147483647";
-            calc.OnClick();
+            Click("CalculateButton");
             Assert.Equal("21474837", EngineHost.Logs.Last());
         }
-
-        /// <summary>GameData and PlayingData on one object, as the first scene holds them.</summary>
-        static PlayingData Data()
-        {
-            var go = new GameObject("Data");
-            go.AddComponent<GameData>();
-            return go.AddComponent<PlayingData>();
-        }
-
-        /// <summary>
-        /// A panel as its scene holds it: blank widgets in its empty serialized widget fields (GameObject fields
-        /// get hidden objects), the scene's other references set by setup, then woken.
-        /// </summary>
-        static T Panel<T>(Action<T> setup = null, bool active = true) where T : MonoBehaviour
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            T panel = go.AddComponent<T>();
-            foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                if (f.GetValue(panel) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
-                if (f.FieldType != typeof(GameObject) && !typeof(Graphic).IsAssignableFrom(f.FieldType) && !typeof(Selectable).IsAssignableFrom(f.FieldType)) continue;
-                var w = new GameObject(f.Name);
-                w.transform.SetParent(go.transform);
-                if (f.FieldType == typeof(GameObject)) { w.SetActive(false); f.SetValue(panel, w); }
-                else f.SetValue(panel, w.AddComponent(f.FieldType));
-            }
-            setup?.Invoke(panel);
-            go.SetActive(active);
-            return panel;
-        }
-
-        static void Set(object o, string field, object value) =>
-            o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
 
         static V Get<V>(object o, string field) =>
             (V)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);

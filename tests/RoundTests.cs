@@ -35,6 +35,9 @@ namespace Tests
             Assert.True(Program.Play(10));
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
             Assert.NotNull(GameObject.Find("levelSelectPanel"));
+            // The kills show on the achievement row.
+            AchievementSinglePanelItem kills = Object.FindObjectsOfType<AchievementSinglePanelItem>().Single(r => r.achdat.Key == "achievement1");
+            Assert.Equal("4/10", kills.transform.Find("progress").GetComponent<Text>().text);
             Assert.Equal(2, PlayingData.Instance.SelectedLevelNumber);
             Assert.Equal(2, GameData.Instance.unlockedlevel);
             AssertNoExceptions();
@@ -44,6 +47,26 @@ namespace Tests
             EngineHost.Reset();
             Program.Boot();
             Assert.Equal(coins, PlayingData.Instance.coins);
+        }
+
+        [Fact]
+        public void AWonLevel5AsksForARatingOnceThenGoesOnToTheMenu()
+        {
+            Start("arcade", "5");
+            Assert.True(Program.Play(120, GameOverShown));
+            Assert.Equal(GameController.GameState.VICTORY, Game.State);
+            Game.RateThenNextRound();
+            RatingPanel rating = RatingPanel.Instance;
+            Assert.True(rating.window.activeSelf);
+            EngineHost.Run(1f);
+            Assert.Equal("mapC", SceneManager.GetActiveScene().name);
+
+            Program.Click("LaterButton");
+            bool again = false;
+            rating.Level5CompleteShowIfNeeded(() => again = true);
+            Assert.True(again && !rating.window.activeSelf);
+            Assert.True(EngineHost.Run(5f, () => SceneManager.GetActiveScene().name == "MainMenu" && !LoadingManager.isLoading));
+            AssertNoExceptions();
         }
 
         [Fact]

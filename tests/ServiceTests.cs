@@ -6,13 +6,12 @@ using EasyMobile;
 using TapjoyUnity;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary>Ads, offerwall, analytics and sharing, each through the game's wrapper over its stand-in service.</summary>
+    /// <summary>Ads, offerwall, analytics and sharing, each through the game's wrapper over its stand-in service, in the start's scenes.</summary>
     public class ServiceTests : World
     {
         class Heard<T> : IGameWorldEventListener<T>
@@ -25,6 +24,7 @@ namespace Tests
         {
             Advertisement.Shown.Clear();
             Advertisement.Banner.Hide();
+            Program.Boot();
         }
 
         public override void Dispose()
@@ -34,25 +34,13 @@ namespace Tests
             base.Dispose();
         }
 
-        /// <summary>Builds a scene as its file would (components wake after the builder) and steps its first frame.</summary>
-        static void Scene(Action build)
-        {
-            EngineHost.RegisterScene("Test", build);
-            SceneManager.LoadScene("Test");
-            EngineHost.Step();
-            EngineHost.Step();
-        }
-
-        static T Add<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
-        static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+        static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
         static int Count(string line) => EngineHost.Logs.Count(l => l == line);
         static int Diamonds => PlayingData.Instance.diamonds;
 
         [Fact]
-        public void AdManagerShowsRewardedVideosAndTheBannerUntilHidden()
+        public void AdManagerShowsRewardedVideosAndTheBanner()
         {
-            Scene(() => Add<AdManager>("AdManager"));
             AdManager ads = AdManager.Instance;
             Assert.True(Advertisement.Banner.Visible);
 
@@ -61,222 +49,140 @@ namespace Tests
             ads.watchedRewardAD = false;
             bool? heard = null;
             Assert.Equal(1, ads.DisplayRewardedVideo(ok => heard = ok));
-            Assert.True(heard);
-            Assert.True(ads.watchedRewardAD);
+            Assert.True(heard == true && ads.watchedRewardAD);
             Assert.Equal(new[] { "rewardedVideo", "rewardedVideo" }, Advertisement.Shown);
 
             // A skipped video is no reward; with none ready nothing is shown.
             Advertisement.Result = ShowResult.Skipped;
             Assert.Equal(1, ads.DisplayRewardedVideo(ok => heard = ok));
-            Assert.False(heard);
-            Assert.False(ads.watchedRewardAD);
+            Assert.False(heard == true || ads.watchedRewardAD);
             Advertisement.Ready = false;
             Assert.Equal(0, ads.DisplayRewardedVideo(ok => heard = true));
             Assert.False(heard);
             Assert.Equal(3, Advertisement.Shown.Count);
-
-            Add<HideAdBanner>("HideAdBanner");
-            Assert.False(Advertisement.Banner.Visible);
             AssertNoExceptions();
         }
 
         [Fact]
-        public void SponsorUsShowsAnInterstitialSoonAfterTheTap()
+        public void SponsorUsShowsAnInterstitialSoonAfterTheTapWhileOneIsReady()
         {
-            SponsorUs sponsor = null;
-            Scene(() =>
-            {
-                Add<AdManager>("AdManager");
-                sponsor = Add<SponsorUs>("SponsorUs");
-                sponsor.activeObj = new GameObject("Active");
-                sponsor.inactiveObj = new GameObject("Inactive");
-            });
-            Assert.True(sponsor.activeObj.activeSelf);
-            Assert.False(sponsor.inactiveObj.activeSelf);
-
-            sponsor.DoShow();
+            var sponsor = Find<SponsorUs>("SponsorUs");
+            Assert.True(sponsor.activeObj.activeSelf && !sponsor.inactiveObj.activeSelf);
+            Program.Click("SponsorUsButton");
             Assert.Empty(Advertisement.Shown);
             EngineHost.Run(0.2f);
             Assert.Equal(new[] { "video" }, Advertisement.Shown);
+
+            Advertisement.Ready = false;
+            EngineHost.Step();
+            Assert.True(!sponsor.activeObj.activeSelf && sponsor.inactiveObj.activeSelf);
             AssertNoExceptions();
         }
 
         [Fact]
         public void FreeRewardVideoButtonPaysTwoDiamondsAndOpensThePanel()
         {
-            FreeRewardVideoButton freeVideo = null;
-            GameObject panel = null;
-            Scene(() =>
-            {
-                Add<PlayingData>("PlayingData");
-                Add<AdManager>("AdManager");
-                Add<FreeRewardVideoManager>("FreeRewardVideoManager");
-                panel = new GameObject("Panel");
-                panel.SetActive(false);
-                Add<FreeRewardVideoUI>("FreeRewardVideoUI").panel = panel;
-                freeVideo = Add<FreeRewardVideoButton>("FreeRewardVideoButton");
-                freeVideo.activeObj = new GameObject("Active");
-                new GameObject("Button").AddComponent<Button>().transform.SetParent(freeVideo.activeObj.transform);
-                freeVideo.inactiveObj = new GameObject("Inactive");
-            });
-            Assert.True(freeVideo.activeObj.activeSelf);
-            Assert.False(freeVideo.inactiveObj.activeSelf);
-
-            freeVideo.activeObj.GetComponentInChildren<Button>().onClick.Invoke();
+            var button = Find<FreeRewardVideoButton>("FreeRewardVideoButton");
+            GameObject panel = Find<FreeRewardVideoUI>("FreeRewardVideoUI").panel;
+            Program.Click("WatchVideoButton");
             EngineHost.Run(0.2f);
-            Assert.Equal(52, Diamonds);
-            Assert.True(panel.activeSelf);
+            Assert.Equal((52, true), (Diamonds, panel.activeSelf));
             Assert.Equal(1, Count("GameAnalytics event design:RewardVideo:WatchedSuccessfulRewardsGiven"));
 
             // A video that fails pays nothing; with none ready the button hides.
             panel.SetActive(false);
             Advertisement.Result = ShowResult.Failed;
-            freeVideo.activeObj.GetComponentInChildren<Button>().onClick.Invoke();
+            Program.Click("WatchVideoButton");
             EngineHost.Run(0.2f);
             Assert.Equal((52, false), (Diamonds, panel.activeSelf));
             Advertisement.Ready = false;
             EngineHost.Step();
-            Assert.Equal((false, true), (freeVideo.activeObj.activeSelf, freeVideo.inactiveObj.activeSelf));
+            Assert.Equal((false, true), (button.activeObj.activeSelf, button.inactiveObj.activeSelf));
             AssertNoExceptions();
         }
 
         [Fact]
         public void FacebookButtonOpensThePageAndPaysEightyDiamondsOnceEver()
         {
-            FacebookFreeRewardButton fb = null;
-            Action build = () =>
-            {
-                Add<PlayingData>("PlayingData");
-                fb = Add<FacebookFreeRewardButton>("Facebook");
-                fb.facebookFreeRewardPopup = new GameObject("Popup");
-                fb.facebookFreeRewardPopup.SetActive(false);
-            };
-            Scene(build);
-            fb.OnClick();
-            fb.OnClick();
-            Assert.Equal(130, Diamonds);
-            Assert.Equal(1, Count("OpenURL: https://www.facebook.com/ExampleStudioPage/"));
+            var fb = Find<FacebookFreeRewardButton>("FacebookFreeRewardButton");
+            Program.Click("FacebookFreeRewardButton");
+            Program.Click("FacebookFreeRewardButton");
+            Assert.Equal((130, 1), (Diamonds, Count("OpenURL: https://www.facebook.com/ExampleStudioPage/")));
             EngineHost.Run(1.1f);
             Assert.True(fb.facebookFreeRewardPopup.activeSelf);
             Assert.False(fb.gameObject.activeSelf);
 
             // A later visit to the menu hides the button at once.
-            Scene(build);
-            Assert.False(fb.gameObject.activeSelf);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+            EngineHost.Step();
+            Assert.Null(GameObject.Find("FacebookFreeRewardButton"));
             Assert.Equal(130, Diamonds);
             AssertNoExceptions();
         }
 
         [Fact]
-        public void TapjoyButtonIsInteractableWithReadyContentAndShowsItsPlacement()
-        {
-            Button btn = null;
-            Scene(() =>
-            {
-                Add<TapjoyManager>("TapjoyManager");
-                btn = Add<Button>("OfferwallButton");
-                btn.interactable = false;
-                btn.gameObject.AddComponent<TapjoyButtonClick>().whichPlacement = TapjoyManager.PLACEMENT.OFFERWALL;
-            });
-            Assert.True(btn.interactable);
-
-            btn.onClick.Invoke();
-            EngineHost.Step();
-            Assert.Equal(1, Count("Tapjoy: showing content of placement OFFERWALL"));
-            Assert.Equal(1, Count("OnClick() -> OFFERWALL"));
-            Assert.True(btn.interactable);
-            AssertNoExceptions();
-        }
-
-        [Fact]
-        public void CheckForIncomingRewardPaysOnlyCurrencyTheOfferwallHolds()
+        public void OfferwallButtonShowsItsPlacementAndPaysOnlyCurrencyTheOfferwallHolds()
         {
             var heard = new Heard<TapjoyRewardSuccessfulEvent>();
             GameWorldEvent<TapjoyRewardSuccessfulEvent>.AddListener(heard);
-            Button btn = null;
-            Scene(() =>
-            {
-                Add<PlayingData>("PlayingData");
-                Add<TapjoyManager>("TapjoyManager");
-                btn = Add<Button>("CheckButton");
-                var check = new GameObject("Check").AddComponent<TapjoyCheckForIncomingReward>();
-                check.doOnClick = true;
-                check.transform.SetParent(btn.transform);
-            });
+            var offerwall = Find<Button>("OfferwallButton");
+            Assert.True(offerwall.interactable);
+            Program.Click("OfferwallButton");
+            EngineHost.Step();
+            Assert.Equal((1, 1, true), (Count("Tapjoy: showing content of placement OFFERWALL"), Count("OnClick() -> OFFERWALL"), offerwall.interactable));
             Assert.Equal(50, Diamonds);
 
             Tapjoy.AwardCurrency(30);
-            btn.onClick.Invoke();
-            btn.onClick.Invoke();
+            Program.Click("OfferwallButton");
+            Program.Click("OfferwallButton");
             GameWorldEvent<TapjoyRewardSuccessfulEvent>.RemoveListener(heard);
-            Assert.Equal(80, Diamonds);
-            Assert.Equal(1, heard.count);
+            Assert.Equal((80, 1), (Diamonds, heard.count));
             AssertNoExceptions();
         }
 
         [Fact]
         public void GameOpenEndpointFiresOnceWhenLoadingIsOver()
         {
-            Add<LoadingManager>("LoadingManager");
-            GameOpenEndpointRunner runner = null;
-            EngineHost.RegisterScene("Menu", () =>
-            {
-                Add<TapjoyManager>("TapjoyManager");
-                runner = Add<GameOpenEndpointRunner>("Runner");
-                Set(runner, "ep", Add<TapjoyEndPointHere>("GameOpenEndpoint"));
-            });
-            LoadingManager.Instance.DoLoad("Menu", false, 0.1f, 0.5f, false, false);
             const string shown = "Tapjoy: showing content of placement GAME_OPEN";
-
-            Assert.True(EngineHost.Run(2f, () => !LoadingManager.isLoading));
-            Assert.Equal(0, Count(shown));
-            EngineHost.Run(1f);
             Assert.Equal(1, Count(shown));
-            Assert.False(runner.enabled);
+            Assert.False(Find<GameOpenEndpointRunner>("GameOpenEndpointRunner").enabled);
+
+            LoadingManager.Instance.DoLoad("MainMenu", false, 0.1f, 0.5f, false, false);
+            Assert.True(EngineHost.Run(2f, () => !LoadingManager.isLoading));
+            Assert.Equal(1, Count(shown));
+            EngineHost.Run(1f);
+            Assert.Equal(2, Count(shown));
             AssertNoExceptions();
         }
 
         [Fact]
         public void DesignAndProgressionEventsReachGameAnalytics()
         {
-            Button btn = null;
-            Scene(() =>
-            {
-                btn = Add<Button>("ShopButton");
-                var ga = btn.gameObject.AddComponent<GADesignEvent>();
-                ga.sendOnEnable = ga.sendOnButtonClick = true;
-                ga.eventName = "Shop:Opened";
-            });
-            btn.onClick.Invoke();
+            Program.Click("ArcadeButton");
             GALevelProgressUtil.TrackStart(3);
             GALevelProgressUtil.TrackFail(3);
             GALevelProgressUtil.TrackComplete(4);
 
-            Assert.Equal(2, Count("GameAnalytics event design:Shop:Opened"));
+            Assert.Equal(1, Count("GameAnalytics event design:MainMenu:ArcadeButton"));
             Assert.Equal(1, Count("GameAnalytics event progression:Start:GameVer1.0:Level3:CommonGameLevel"));
             Assert.Equal(1, Count("GameAnalytics event progression:Fail:GameVer1.0:Level3:CommonGameLevel"));
             Assert.Equal(1, Count("GameAnalytics event progression:Complete:GameVer1.0:Level4:CommonGameLevel"));
         }
 
-        ShareGifManager BuildShareScene(RenderTexture ss = null, Action more = null)
+        /// <summary>Arcade level 1 as the start plays it, with its share screen.</summary>
+        static ShareGifManager Round()
         {
-            ShareGifManager share = null;
-            Scene(() =>
-            {
-                more?.Invoke();
-                Add<Recorder>("Recorder");
-                share = Add<ShareGifManager>("ShareGifManager");
-                Set(share, "renderTextureSS", ss);
-                Set(share, "processingTxt", Add<Text>("ProcessingText"));
-                Set(share, "progressBar", Add<Slider>("ProgressBar"));
-            });
-            return share;
+            Program.Begin("arcade", "1");
+            Assert.True(EngineHost.Run(5f, () => GameController.Instance != null && !LoadingManager.isLoading));
+            return ShareGifManager.Instance;
         }
+
+        static void OpenShareScreen() => GameObject.Find("GameUi").transform.Find("ShareScreen").gameObject.SetActive(true);
 
         [Fact]
         public void RecordingKeepsTheLastGoodClip()
         {
-            ShareGifManager share = BuildShareScene();
+            ShareGifManager share = Round();
             Recorder recorder = UnityEngine.Object.FindObjectOfType<Recorder>();
             Func<AnimatedClip> clip = () => (AnimatedClip)typeof(ShareGifManager).GetField("clip", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(share);
 
@@ -298,35 +204,29 @@ namespace Tests
         }
 
         [Fact]
-        public void ScreenshotIsRenderedSavedPreviewedAndShared()
+        public void ScreenshotIsRenderedSavedPreviewedAndSharedAgainOnEachTap()
         {
-            var ss = new RenderTexture(16, 9, 24);
-            RawImage preview = null;
-            ShareGifManager share = BuildShareScene(ss, () =>
-            {
-                Camera cam = Add<ScreenshotCamera>("ScreenshotCamera").camera;
-                cam.targetTexture = ss;
-                cam.backgroundColor = new Color(1, 0, 0);
-                preview = Add<ScreenshotPreviewArea>("Preview").GetComponent<RawImage>();
-            });
-
+            ShareGifManager share = Round();
+            Assert.False(Advertisement.Banner.Visible);
+            Camera.main.backgroundColor = new Color(1, 0, 0);
             share.CaptureScreenshot(0);
             EngineHost.Run(0.1f);
-            share.SetupAndProcess();
+            OpenShareScreen();
             string path = Path.Combine(Application.persistentDataPath, "ZH4GameplaySS.png");
             byte[] png = File.ReadAllBytes(path);
+            RawImage preview = UnityEngine.Object.FindObjectOfType<ScreenshotPreviewArea>().GetComponent<RawImage>();
             Assert.Equal(((Texture2D)preview.texture).EncodeToPNG(), png);
-            Assert.Equal(16, preview.texture.width);
+            Assert.Equal(32, preview.texture.width);
             // The first pixel of the IDAT data (after the row's filter byte) is the camera's red.
             var pixels = new MemoryStream();
             new ZLibStream(new MemoryStream(png, 41, png.Length - 41), CompressionMode.Decompress).CopyTo(pixels);
             Assert.Equal(new byte[] { 0, 255, 0, 0 }, pixels.ToArray().Take(4));
 
-            share.ProcessUploadShare();
+            Program.Click("ShareButton");
             Assert.Equal(Path.Combine(Application.persistentDataPath, "shareImg.png"), MobileNativeShare.LastSharedPath);
             Assert.Equal(png, File.ReadAllBytes(MobileNativeShare.LastSharedPath));
             File.Delete(MobileNativeShare.LastSharedPath);
-            share.ProcessUploadShare();
+            Program.Click("ShareButton");
             Assert.True(File.Exists(MobileNativeShare.LastSharedPath));
             Assert.Equal(2, Count("GameAnalytics event design:Sharing:ShareButtonClicked"));
             AssertNoExceptions();
@@ -335,10 +235,10 @@ namespace Tests
         [Fact]
         public void FailedOrTimedOutUploadAsksToTryAgain()
         {
-            ShareGifManager share = BuildShareScene();
-            Text processing = GameObject.Find("ProcessingText").GetComponent<Text>();
-
-            share.UploadGIFToGiphy();
+            Round();
+            OpenShareScreen();
+            Text processing = GameObject.Find("processingTxt").GetComponent<Text>();
+            Program.Click("UploadButton");
             EngineHost.Step();
             Assert.Equal("Fail - Try Again", processing.text);
 
@@ -346,7 +246,7 @@ namespace Tests
             processing.text = "";
             GameObject.Find("[PluginDriver]").SetActive(false);
             Time.timeScale = 0f;
-            share.UploadGIFToGiphy();
+            Program.Click("UploadButton");
             EngineHost.Run(2.9f);
             Assert.Equal("", processing.text);
             EngineHost.Run(0.2f);

@@ -24,6 +24,9 @@ namespace Tests
         public virtual void Dispose()
         {
             EngineHost.Reset();
+            // Game statics a new start begins with: no load under way, achievement rows to refresh.
+            LoadingManager.isLoading = false;
+            AchievementTracker.isDirty = true;
             try { Directory.Delete(dataPath, true); } catch (IOException) { }
         }
 

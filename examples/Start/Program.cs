@@ -58,7 +58,7 @@ public static class Program
         }
         else if (mode == "endless")
         {
-            PlayingData.Instance.worldMapSelectedArea = Enum.Parse<WorldMapAreaSelectedEvent.AREA>(where);
+            Click(where);
         }
         Console.WriteLine($"[start] {GameController.targetGameMode} chosen (level {PlayingData.Instance.SelectedLevelNumber}, area {PlayingData.Instance.worldMapSelectedArea}), starting the game");
         GameStarter.StartGame();
@@ -106,6 +106,11 @@ public static class Program
             Click("BuyBulletsButton");
             Click("CloseAmmoPanelButton");
         }
+        if (GameObject.Find("LaterButton") != null)
+        {
+            Console.WriteLine("[start] rating prompt shown: closing it");
+            Click("LaterButton");
+        }
         if (GameObject.Find("gameOverPanel") != null && !pressedNext)
         {
             pressedNext = true;
@@ -149,7 +154,8 @@ public static class Program
         Console.WriteLine(line);
     }
 
-    static void Click(string button)
+    /// <summary>Clicks the shown button of that name.</summary>
+    public static void Click(string button)
     {
         Object.FindObjectsOfType<Button>().First(b => b.name == button).onClick.Invoke();
     }

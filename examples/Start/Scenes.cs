@@ -2,8 +2,11 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using EasyMobile;
+using DarkTonic.MasterAudio;
 using PathologicalGames;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -46,7 +49,7 @@ public static class Scenes
 
     static void Boot()
     {
-        foreach (Type t in new[] { typeof(GameData), typeof(PlayingData), typeof(TimeScaleManager), typeof(LoadingManager), typeof(AchievementTracker), typeof(AdManager), typeof(Warmup) })
+        foreach (Type t in new[] { typeof(GameData), typeof(PlayingData), typeof(TimeScaleManager), typeof(LoadingManager), typeof(AdManager), typeof(Warmup) })
             Fill(new GameObject(t.Name).AddComponent(t));
         SpawnPool pool = new GameObject("EnemiesPool").AddComponent<SpawnPool>();
         pool.poolName = "Enemies";
@@ -64,18 +67,89 @@ public static class Scenes
         Set(ModeButton<SelectGameModeButton>(menu, "ArcadeButton"), "gameMode", GameController.GameMode.ARCADE);
         Set(ModeButton<SelectGameModeButton>(menu, "EndlessButton"), "gameMode", GameController.GameMode.ENDLESS);
         Set(ModeButton<SetGameMode>(menu, "AdventureButton"), "modeToSet", GameController.GameMode.ADVENTURE, "triggerOnButtonClick", true);
+        foreach (WorldMapAreaSelectedEvent.AREA area in Enum.GetValues(typeof(WorldMapAreaSelectedEvent.AREA)))
+        {
+            WorldMapAreaButton b = Set(Make<WorldMapAreaButton>(area.ToString()), "area", area);
+            b.gameObject.AddComponent<Button>().onClick.AddListener(b.OnClick);
+        }
+
+        // The shop: armor with its gem offers, active skills, grenades.
+        GetMoreGemSubPanel moreGem = Make<GetMoreGemSubPanel>("GetMoreGemSubPanel", false);
+        BuyGoldWithGemSubPanel buyGold = Fill(Set(Make<BuyGoldWithGemSubPanel>("BuyGoldWithGemSubPanel", false), "getMoreGemSubPanel", moreGem));
+        Click(buyGold.gameObject, "BuyGoldButton", buyGold.BuyButton);
+        ArmorPanel armor = Fill(Set(Make<ArmorPanel>("ArmorPanel"), "buyGoldWithGemSubPanel", buyGold, "getMoreGemSubPanel", moreGem));
+        ((Button)Get(armor, "armorbtn")).onClick.AddListener(armor.RepairArmor);
+        ((Button)Get(armor, "uparmorbtn")).onClick.AddListener(armor.UpgradeArmor);
+        ActiveSkillSelectPanel skills = Fill(Set(Make<ActiveSkillSelectPanel>("ActiveSkillSelectPanel"), "getMoreGemSubPanel", moreGem.gameObject));
+        ((GameObject)Get(skills, "equipbtn")).AddComponent<Button>().onClick.AddListener(skills.EquipButton);
+        ((GameObject)Get(skills, "purchasebtn")).AddComponent<Button>().onClick.AddListener(skills.PurchaseButton);
+        Click(skills.gameObject, "LeftButton", skills.LeftButton);
+        Click(skills.gameObject, "RightButton", skills.RightButton);
+        Fill(Make<MasterCanvas>("MasterCanvas")).moreGoldPanel.SetActive(false);
+        Fill(Make<ShopPanel>("ShopPanel"));
+        GrenadePanelOld grenades = Fill(Make<GrenadePanelOld>("GrenadePanelOld"));
+        foreach (int n in new[] { 1, 5, 10, 50 })
+            Click(grenades.gameObject, "Buy" + n + "GrenadesButton", (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), grenades, "Buy" + n + "Grenades"));
+        WeaponPreview preview = Fill(Make<WeaponPreview>("WeaponPreview"));
+        foreach (string weapon in new[] { "weapon1", "weapon2" })
+        {
+            ((StringToGameObject)Get(preview, "weapons")).keys.Add(weapon);
+            ((StringToGameObject)Get(preview, "weapons")).values.Add(Child((GameObject)Get(preview, "rotator"), weapon));
+        }
+        CalculateGem calculate = Fill(Make<CalculateGem>("CalculateGem"));
+        Click(calculate.gameObject, "CalculateButton", calculate.OnClick);
+
+        // Achievements: the tracker (kept across scenes) builds its rows from the row prefab; claiming pops up the amount.
+        AchievementSinglePanelItem row = Fill(Prefab("AchievementRow").AddComponent<AchievementSinglePanelItem>());
+        ((Button)Get(row, "claimbtn")).onClick.AddListener(row.ClaimReward);
+        AchievementTracker tracker = Fill(Set(Make<AchievementTracker>("AchievementTracker"), "achprefab", row.gameObject));
+        GameObject popup = (GameObject)Get(tracker, "claimpopup");
+        popup.SetActive(false);
+        Click(popup, "ClosePopupButton", () => popup.SetActive(false));
+        Fill(Make<AchievementIndicator>("AchievementIndicator"));
+
+        // Daily reward, music, rewards for videos, the page, ads and the offerwall.
+        DailyRewards daily = Fill(Make<DailyRewards>("DailyRewards"));
+        GameObject dailyPanel = (GameObject)Get(daily, "panel");
+        dailyPanel.SetActive(false);
+        Click(dailyPanel, "ClaimDailyRewardButton", daily.ClaimReward);
+        Fill(Child(dailyPanel, "ClaimDailyRewardReferences").AddComponent<ClaimDailyRewardReferences>());
+        Make<AutoPopupDailyReward>("AutoPopupDailyReward");
+        Make<PlaylistController>("PlaylistController");
+        Make<SetBgmVolume>("SetBgmVolume");
+        Make<FreeRewardVideoManager>("FreeRewardVideoManager");
+        Fill(Make<FreeRewardVideoUI>("FreeRewardVideoUI")).panel.SetActive(false);
+        Child(Fill(Make<FreeRewardVideoButton>("FreeRewardVideoButton")).activeObj, "WatchVideoButton").AddComponent<Button>();
+        FacebookFreeRewardButton facebook = Set(Make<FacebookFreeRewardButton>("FacebookFreeRewardButton"), "facebookFreeRewardPopup", Make<Transform>("FacebookFreeRewardPopup", false).gameObject);
+        facebook.gameObject.AddComponent<Button>().onClick.AddListener(facebook.OnClick);
+        SponsorUs sponsor = Fill(Make<SponsorUs>("SponsorUs"));
+        Click(sponsor.activeObj, "SponsorUsButton", sponsor.DoShow);
+        Make<TapjoyManager>("TapjoyManager");
+        Button offerwall = Make<Button>("OfferwallButton");
+        offerwall.gameObject.AddComponent<TapjoyButtonClick>().whichPlacement = TapjoyManager.PLACEMENT.OFFERWALL;
+        Child(offerwall.gameObject, "TapjoyCheckForIncomingReward").AddComponent<TapjoyCheckForIncomingReward>().doOnClick = true;
+        Set(Make<GameOpenEndpointRunner>("GameOpenEndpointRunner"), "ep", Make<TapjoyEndPointHere>("GameOpenEndpoint"));
     }
 
+    /// <summary>A main menu button choosing the mode, and reporting the click to analytics.</summary>
     static T ModeButton<T>(MainMenuNew menu, string name) where T : Component
     {
         GameObject b = Child(menu.mainMenuPanel, name);
         b.AddComponent<Button>();
+        GADesignEvent ga = b.AddComponent<GADesignEvent>();
+        ga.sendOnButtonClick = true;
+        ga.eventName = "MainMenu:" + name;
         return b.AddComponent<T>();
     }
 
     static void Map()
     {
-        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<ScreenshotCamera>();
+        ScreenshotCamera camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<ScreenshotCamera>();
+        camera.gameObject.AddComponent<Recorder>();
+        camera.camera.targetTexture = new RenderTexture(32, 18, 24);
+        GameObject ground = new GameObject("Ground");
+        ground.transform.position = new Vector3(0, -0.5f, 0);
+        ground.AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
         GameEnvironment env = new GameObject("GameEnvironment").AddComponent<GameEnvironment>();
         env.defaultLevelToUseIfNotFound = 1;
         env.protectPoint = Child(env.gameObject, "ProtectPoint", new Vector3(0, 0, 4)).transform;
@@ -89,18 +163,52 @@ public static class Scenes
         GameUi ui = new GameObject("GameUi").AddComponent<GameUi>();
         BuyAmmoPanel buy = Panel<BuyAmmoPanel>(ui, "buyAmmoPanel");
         WatchVideoPreventDeath revive = Panel<WatchVideoPreventDeath>(ui, "watchVideoPreventDeathPanel");
-        Set(ui, "rankUpPanel", Panel<RankUpBeforeGameOver>(ui, "rankUpPanel").gameObject, "gameOverPanel", Panel<GameOverPanel>(ui, "gameOverPanel").gameObject,
+        GameOverPanel gameOver = Panel<GameOverPanel>(ui, "gameOverPanel");
+        Set(ui, "rankUpPanel", Panel<RankUpBeforeGameOver>(ui, "rankUpPanel").gameObject, "gameOverPanel", gameOver.gameObject,
             "buyAmmoPanel", buy.gameObject, "watchVideoPreventDeathPanel", revive.gameObject, "pausePanel", Child(ui.gameObject, "pausePanel", default, false));
         Fill(ui);
-        Child(buy.gameObject, "BuyBulletsButton").AddComponent<Button>().onClick.AddListener(buy.BuyBullets);
-        Child(buy.gameObject, "CloseAmmoPanelButton").AddComponent<Button>().onClick.AddListener(() => buy.gameObject.SetActive(false));
+        Click(buy.gameObject, "BuyBulletsButton", buy.BuyBullets);
+        Click(buy.gameObject, "CloseAmmoPanelButton", () => buy.gameObject.SetActive(false));
+        // A toggle's click flips it, then calls its handler.
+        foreach (var (field, handler) in new (string, UnityAction)[] { ("autoBuyBullet", buy.ClickAutoBuyBullets), ("autoBuyGrenade", buy.ClickAutoBuyGrenades) })
+        {
+            Toggle toggle = (Toggle)Get(buy, field);
+            toggle.gameObject.AddComponent<Button>().onClick.AddListener(() => { toggle.isOn = !toggle.isOn; handler(); });
+        }
         revive.watchvideobtn.onClick.AddListener(revive.WatchYes);
         revive.paydiabtn.onClick.AddListener(revive.PayDiamonds);
         Child(revive.gameObject, "NoButton").AddComponent<Button>().onClick.AddListener(revive.WatchNo);
 
-        foreach (Type t in new[] { typeof(HealthBarManager), typeof(CanvasFXManager), typeof(EffectsManager), typeof(ShareGifManager) })
+        foreach (Type t in new[] { typeof(HealthBarManager), typeof(CanvasFXManager), typeof(EffectsManager), typeof(ObjectiveIndicator), typeof(BoneTransformManager), typeof(HideAdBanner) })
             Fill(new GameObject(t.Name).AddComponent(t));
+        ((GameObject)Get(Fill(Make<InfoDisplay>("InfoDisplay")), "panel")).SetActive(false);
+        RatingPanel rating = Fill(Make<RatingPanel>("RatingPanel"));
+        rating.window.SetActive(false);
+        Click(rating.window, "RateButton", rating.Close);
+        Click(rating.window, "LaterButton", rating.Close);
+
+        // The share screen: entering it takes the screenshot the camera rendered into the texture.
+        ShareGifManager share = Fill(Set(Make<ShareGifManager>("ShareGifManager"), "renderTextureSS", camera.camera.targetTexture));
+        GameObject screen = Child(ui.gameObject, "ShareScreen", default, false);
+        screen.AddComponent<ActionOnCondition>().DoOnEnable.AddListener(share.SetupAndProcess);
+        Child(screen, "ScreenshotPreviewArea").AddComponent<ScreenshotPreviewArea>();
+        Child(screen, "ClipPlayerUI").AddComponent<ClipPlayerUI>();
+        Click(screen, "ShareButton", share.ProcessUploadShare);
+        Click(screen, "UploadButton", share.UploadGIFToGiphy);
+        Click(screen, "CloseShareScreenButton", () => screen.SetActive(false));
+        Click(gameOver.gameObject, "ShareScreenButton", () => screen.SetActive(true));
     }
+
+    /// <summary>A scene object with the component, shown or hidden.</summary>
+    static T Make<T>(string name, bool active = true) where T : Component
+    {
+        GameObject g = new GameObject(name);
+        g.SetActive(active);
+        return g.GetComponent<T>() ?? g.AddComponent<T>();
+    }
+
+    /// <summary>A button under the parent whose click calls the handler.</summary>
+    static void Click(GameObject parent, string name, UnityAction onClick) => Child(parent, name).AddComponent<Button>().onClick.AddListener(onClick);
 
     static T Panel<T>(Component parent, string name) where T : Component => Fill(Child(parent.gameObject, name, default, false).AddComponent<T>());
 
