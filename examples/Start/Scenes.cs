@@ -91,10 +91,11 @@ public static class Scenes
         foreach (int n in new[] { 1, 5, 10, 50 })
             Click(grenades.gameObject, "Buy" + n + "GrenadesButton", (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), grenades, "Buy" + n + "Grenades"));
         WeaponPreview preview = Fill(Make<WeaponPreview>("WeaponPreview"));
+        StringToGameObject models = (StringToGameObject)Get(preview, "weapons");
         foreach (string weapon in new[] { "weapon1", "weapon2" })
         {
-            ((StringToGameObject)Get(preview, "weapons")).keys.Add(weapon);
-            ((StringToGameObject)Get(preview, "weapons")).values.Add(Child((GameObject)Get(preview, "rotator"), weapon));
+            models.keys.Add(weapon);
+            models.values.Add(Child((GameObject)Get(preview, "rotator"), weapon));
         }
         CalculateGem calculate = Fill(Make<CalculateGem>("CalculateGem"));
         Click(calculate.gameObject, "CalculateButton", calculate.OnClick);
