@@ -111,7 +111,8 @@ public class ArcadeModeInstaller : IGameModeInstaller
     private void FlagMapRemoteResourcesIfNeeded()
     {
         string mapName;
-        (this as IGameModeInstaller).GetMapNameToLoad(out mapName);
+        if (!(this as IGameModeInstaller).GetMapNameToLoad(out mapName))
+            return;
 
         // The scene is required only when maps are remote and mapToUse has the name.
         if (MapDataResource.Instance.mode == Enums.ResourceMode.REMOTE)

@@ -48,5 +48,7 @@ public class AssetBundleManager : MonoBehaviour
 			AssetBundle bundle = DownloadHandlerAssetBundle.GetContent(www);
 			Instantiate(bundle.LoadAsset("zombieaa_v01"), Vector3.zero, Quaternion.identity);
 		}
+
+		www.Dispose();
 	}
 }

@@ -13,7 +13,9 @@ public class CalculateGem : MonoBehaviour
 
     public void OnClick()
     {
-        // int.Parse throws on empty or non-numeric input.
-        Debug.Log(GemToGoldExchange.CalculateGem(int.Parse(goldInput.text)));
+        // Empty, non-numeric or out-of-range input computes nothing.
+        int gold;
+        if (int.TryParse(goldInput.text, out gold))
+            Debug.Log(GemToGoldExchange.CalculateGem(gold));
     }
 }

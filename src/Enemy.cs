@@ -470,8 +470,8 @@ public class Enemy : MonoBehaviour, IGameWorldEventListener<ExplosionEvent>
 				mdlatkspeed = 1f;
 				mdlwalkspeed = 1f;
 				controller.SetAttackSpeed(mdlatkspeed);
-				controller.SetRunSpeed(mdlwalkspeed);
-				controller.SetWalkSpeed(mdlwalkspeed * 2f);
+				controller.SetRunSpeed(enemydata.runspeedmult);
+				controller.SetWalkSpeed(enemydata.walkspeedmult);
 				isBulletTimeSlowed = false;
 			}
 		}

@@ -94,6 +94,8 @@ public class GameOverPanel : MonoBehaviour
 	GameDataEditor.GDERoundData dat = null;
 
 	bool tryingToWatchAd;
+	// Set once the video has doubled the reward, so the double button stays hidden.
+	bool isRewardDoubled;
 
 	void Awake() {
 		optionamounts = new List<List<int>>();
@@ -267,6 +269,7 @@ public class GameOverPanel : MonoBehaviour
 	/// player gets 650 more and sees "650 x 2 = 1300".
 	/// </summary>
 	void DoubleReward() {
+		isRewardDoubled = true;
 		int oldCoinAmount = TotalcoinRewards;
 		int newCoinAmount = TotalcoinRewards * 2;
 		PlayingData.Instance.AddCoins(TotalcoinRewards);
@@ -326,7 +329,7 @@ public class GameOverPanel : MonoBehaviour
 	private void UpdateWatchVideoButtonAvailable() 
 	{
 		Debug.Log("UpdateWatchVideoButtonAvailable() BEGIN ");
-		bool isButtonAvailable = Advertisement.IsReady() && !tryingToWatchAd;
+		bool isButtonAvailable = Advertisement.IsReady() && !tryingToWatchAd && !isRewardDoubled;
 		Debug.Log("isButtonAvailable : " + isButtonAvailable);
 		Debug.Log("UnityEngine.Advertisements.Advertisement.IsReady() : " + Advertisement.IsReady());
 		Debug.Log("tryingToWatchAd : " + tryingToWatchAd);

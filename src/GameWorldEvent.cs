@@ -63,7 +63,9 @@ public static class GameWorldEvent<T>
     public static void RemoveListener(IGameWorldEventListener<T> listener)
     {
         GameWorldEvent<T>.listeners_.Remove(listener);
-        infiniteCounter_.Remove(listener);
+        // The counter is shared by every entry of the listener, so it goes with the last one.
+        if (!GameWorldEvent<T>.listeners_.Contains(listener))
+            infiniteCounter_.Remove(listener);
     }
 
     public static void Send(MonoBehaviour sender, IGameWorldEvent<T> evt)
@@ -73,6 +75,7 @@ public static class GameWorldEvent<T>
         while (listenerNode != null)
         {
             var listener = listenerNode.Value;
+            var previousNode = listenerNode.Previous;
             IGameWorldEventListener<T> thisListener = listener;
             // A sender that is also a listener never receives its own event.
             if (thisListener != sender)
@@ -89,15 +92,22 @@ public static class GameWorldEvent<T>
 
                 GameWorldEventStack.AddAndCull(sender);
                 infiniteCounter_[listener]++;
-                thisListener.Handle(evt);
-                // The key is gone if the listener unsubscribed during Handle.
-                if (infiniteCounter_.ContainsKey(listener))
+                try
                 {
-                    infiniteCounter_[listener]--;
+                    thisListener.Handle(evt);
+                }
+                finally
+                {
+                    // The key is gone if the listener unsubscribed during Handle.
+                    if (infiniteCounter_.ContainsKey(listener))
+                    {
+                        infiniteCounter_[listener]--;
+                    }
                 }
             }
 
-            listenerNode = listenerNode.Previous;
+            // A listener that unsubscribed during Handle has left its node unlinked.
+            listenerNode = listenerNode.List != null ? listenerNode.Previous : previousNode;
         }
     }
 }

@@ -15,6 +15,8 @@ public class Grenade : MonoBehaviour {
 	void OnEnable()
 	{
 		trail.Clear();
+		// A grenade instantiated without a pool gets its full fuse here.
+		fusetimer = fusetime;
 	}
 	
 	/// <summary>

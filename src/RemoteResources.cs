@@ -412,6 +412,7 @@ public class RemoteResources : MonoBehaviour
                 isFetchError = true;
                 isFetching = false;
                 UpdateAllOnErrorHandlerIfNeeded();
+                yield break;
             }
 
             yield return null;
@@ -432,7 +433,8 @@ public class RemoteResources : MonoBehaviour
             yield return cr;
         }
 
-        var listKeys = new List<string>(fetchProgresses.Keys);
+        // After a failed download each name keeps the progress and success it reached.
+        var listKeys = isFetchError ? new List<string>() : new List<string>(fetchProgresses.Keys);
         foreach (var ak in listKeys)
         {
             fetchProgresses[ak] = 1;
@@ -520,6 +522,7 @@ public class RemoteResources : MonoBehaviour
                 }
 
                 SaveLocalManifest();
+                bundle.Unload(false);
 
                 manifestState = MANIFEST_STATE.REMOTE;
             }
@@ -529,6 +532,8 @@ public class RemoteResources : MonoBehaviour
                 manifestState = MANIFEST_STATE.REMOTE_UNAVAILABLE;
             }
         }
+
+        www.Dispose();
     }
 
     private void UpdateOnProgressHandler(string name, float progress)
@@ -665,6 +670,7 @@ public class RemoteResources : MonoBehaviour
                     }
                     else
                     {
+                        fetchSuccesses[name] = false;
                         LogError("Invalid bundle! Could be corrupted: " + name, true);
                     }
                 }

@@ -79,7 +79,7 @@ public class ShareGifManager : MonoBehaviour
             // Leaving danger while still winning keeps the recording going.
             case RECORDING_TYPE.NO_LONGER_DYING: isDying = false; if (isWinning) return; break;
             case RECORDING_TYPE.LOW_HEALTH: break;
-            case RECORDING_TYPE.WINNING_SOON: break;
+            case RECORDING_TYPE.WINNING_SOON: isWinning = false; break;
             default: Debug.LogError("Unhandled recording type: " + recordingType.ToString() + " ShareGifManager::Record"); break;
         }
 
@@ -155,7 +155,9 @@ public class ShareGifManager : MonoBehaviour
     {
         GameAnalytics.NewDesignEvent("Sharing:EnterScreen");
 
-        // Reads whatever renderTextureSS currently holds into a new texture.
+        // Reads whatever renderTextureSS currently holds into a new texture; the last one is freed.
+        if (exportedSSTexture2D != null)
+            Destroy(exportedSSTexture2D);
         exportedSSTexture2D = toTexture2D(renderTextureSS);
 
         RawImage img = SSPreviewArea;

@@ -825,7 +825,7 @@ public static class SpawnSequenceDecoder
             return false;
         }
 
-        return true;
+        return action.Value != Sequence.ActionEnumValue.ACTION.INVALID_ACTION;
     }
 
     /// <summary>
@@ -980,7 +980,7 @@ public static class SpawnSequenceDecoder
                 // Every Value read rolls again, so the log shows random samples, not the ranges.
                 Sequence seq = seqs[i];
 
-                Debug.Log(String.Format("Level {0}: {1} {2} {3} {4} {5} {6} {7}", 
+                Debug.Log(String.Format("Level {0}: {1} {2} {3} {4} {5} {6} {7} {8}", 
                                         kv.Key,
                                         seq.action.Value,
                                         seq.s_amount.Value,

@@ -300,7 +300,7 @@ public class WeaponController : MonoBehaviour {
 		isScoped = false;
 		// The passive scales clip size and the cast truncates. Example: ClipSize 30 with a passive
 		// of 0.2 gives 36.
-		clipSize = (int)((float)dat.ClipSize * (1+ GameController.Instance.GetPassiveAmount(GameDataEditor.Enums.PassiveSkill.passiveskill4)));
+		clipSize = (int)((float)dat.ClipSize * (1+ (GameController.Instance ? GameController.Instance.GetPassiveAmount(GameDataEditor.Enums.PassiveSkill.passiveskill4) : 0f)));
 		float animReloadTime = dat.AnimationReloadTime;
 		float animFireTime = dat.AnimationShootTime;
 		eachBulletCost = dat.SingleBulletCost;

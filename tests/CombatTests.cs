@@ -283,6 +283,8 @@ namespace Tests
             Assert.Equal(0f, gc.ultimateTimer);
             Assert.Null(Shown("activeskillbg"));
             Assert.Equal(1f, anim.GetFloat("ATTACK_SPEED_MULTIPLIER"));
+            // the enemy walks and runs at its own speeds again
+            Assert.Equal((enemy.enemydata.runspeedmult, enemy.enemydata.walkspeedmult), (anim.GetFloat("RUN_SPEED_MULTIPLIER"), anim.GetFloat("WALK_SPEED_MULTIPLIER")));
             AssertNoExceptions();
         }
 
@@ -411,6 +413,7 @@ namespace Tests
             EngineHost.Run(2f);
             Assert.Equal(coins + 2 * total, PlayingData.Instance.coins);
             Assert.Equal(total + " x 2 = " + total * 2, TextOf("doubleRewardQtyText"));
+            Assert.Null(Shown("doubleRewardBtn")); // an ad ready again does not offer a second doubling
             AssertNoExceptions();
         }
 
@@ -467,6 +470,12 @@ namespace Tests
             PlayingData.Instance.coins = 150;
             BuyAmmoPanel.BuyGrenadesStatic();
             Assert.Equal((50, 4), (PlayingData.Instance.coins, GameData.Instance.grenades));
+
+            // with no game controller in the scene a weapon still loads its ammo and clip size
+            Object.DestroyImmediate(GameController.Instance.gameObject);
+            PlayerPrefs.SetInt("weapon2_ammoinclip", 5);
+            wc.currentWeapon = GameData.Instance.GetWeaponData("weapon2");
+            Assert.Equal((30, 5), (wc.clipSize, wc.ammoInClip));
         }
     }
 }

@@ -410,6 +410,13 @@ namespace Tests
             Assert.Same(first, Throw());
             EngineHost.Run(0.6f);
             Assert.False(first.gameObject.activeSelf);
+
+            // one instantiated without a pool waits out its fuse too, then is destroyed
+            GameObject loose = Object.Instantiate(prefab, new Vector3(0, 1, 0), Quaternion.identity);
+            EngineHost.Run(1.9f);
+            Assert.True(loose);
+            EngineHost.Run(0.2f);
+            Assert.True(loose == null);
             AssertNoExceptions();
         }
 
@@ -442,6 +449,20 @@ namespace Tests
             void IGameWorldEventListener<MessageEvent>.Handle(IGameWorldEvent<MessageEvent> evt) { heard++; GameWorldEvent<MessageEvent>.Send(null, evt); }
         }
 
+        // An event only this test sends, and a listener that counts it, leaves the bus while handling it, or throws.
+        class Ping : IGameWorldEvent<Ping> { public Ping GetData() => this; }
+        class Pinged : IGameWorldEventListener<Ping>
+        {
+            public int heard;
+            public bool leave, fail;
+            public void Handle(IGameWorldEvent<Ping> evt)
+            {
+                heard++;
+                if (leave) GameWorldEvent<Ping>.RemoveListener(this);
+                if (fail) throw new System.InvalidOperationException();
+            }
+        }
+
         [Fact]
         public void EventBusReachesListenersButNotTheSenderAndCutsACyclicSendTenDeep()
         {
@@ -458,6 +479,19 @@ namespace Tests
             GameWorldEvent<MessageEvent>.Send(null, new MessageEvent("ping"));
             GameWorldEvent<MessageEvent>.Send(echo, new MessageEvent("pong"));
             Assert.Equal((20, "pong"), (echo.heard, EngineHost.Logs.Last()));
+
+            // one leaving while it handles, one added twice and removed once, and one that threw ten times: all still hear
+            Pinged early = new Pinged(), twice = new Pinged(), failing = new Pinged { fail = true }, leaving = new Pinged { leave = true };
+            foreach (Pinged p in new[] { early, twice, twice, failing, leaving })
+                GameWorldEvent<Ping>.AddListener(p);
+            GameWorldEvent<Ping>.RemoveListener(twice);
+            for (int i = 0; i < 10; i++)
+                Assert.Throws<System.InvalidOperationException>(() => GameWorldEvent<Ping>.Send(null, new Ping()));
+            failing.fail = false;
+            GameWorldEvent<Ping>.Send(null, new Ping());
+            Assert.Equal((1, 1, 11, 1), (early.heard, twice.heard, failing.heard, leaving.heard));
+            foreach (Pinged p in new[] { early, twice, failing })
+                GameWorldEvent<Ping>.RemoveListener(p);
         }
 
         [Fact]
