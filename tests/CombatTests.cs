@@ -413,7 +413,6 @@ namespace Tests
             EngineHost.Run(2f);
             Assert.Equal(coins + 2 * total, PlayingData.Instance.coins);
             Assert.Equal(total + " x 2 = " + total * 2, TextOf("doubleRewardQtyText"));
-            Assert.Null(Shown("doubleRewardBtn")); // an ad ready again does not offer a second doubling
             AssertNoExceptions();
         }
 

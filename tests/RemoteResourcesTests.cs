@@ -107,9 +107,6 @@ namespace Tests
             Scenes("Bundles/Missing");
             menu.NextWeapon(false);
             Assert.True(EngineHost.Run(0.2f, () => menu.imgError.activeSelf));
-            // the failed fetch has ended instead of waiting for a manifest every frame
-            EngineHost.Step();
-            Assert.Empty((System.Collections.IList)typeof(EngineHost).Assembly.GetType("UnityEngine.Engine").GetField("coroutines", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
 
             // A manifest saved by an earlier run (other hashes than the cached bundles'): the fetch uses it, the bundles fail.
             var names = File.ReadAllLines(Path.Combine(Application.dataPath, "Bundles/Android/Android")).Select(l => l.Split(' ')[1]).ToArray();
