@@ -109,7 +109,7 @@ public class AchievementSinglePanelItem : MonoBehaviour
         // Only valid while stage is below the tier count, i.e. while the claim button is
         // interactable.
         int amt = rewards[stage];
-        SingletonMonoBehavior<PlayingData>.Instance.AddDiamonds(amt);
+        PlayingData.Instance.AddDiamonds(amt);
         // Only the stage advances; the running total is kept. For example, 60 against a tier of 50
         // then shows 60/100 on a next tier of 100.
         stage++;

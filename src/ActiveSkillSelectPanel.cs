@@ -80,9 +80,9 @@ public class ActiveSkillSelectPanel : MonoBehaviour
     public void PurchaseButton()
     {
         // unlockcost is the cost of the skill shown, as set by the last Update.
-        if (SingletonMonoBehavior<PlayingData>.Instance.diamonds >= unlockcost)
+        if (PlayingData.Instance.diamonds >= unlockcost)
         {
-            SingletonMonoBehavior<PlayingData>.Instance.diamonds -= unlockcost;
+            PlayingData.Instance.diamonds -= unlockcost;
 
             int amount = PlayerPrefs.GetInt(options[curridx].Key + "_available", 0);
             // Purchases stack in "<key>_available", e.g. 2 owned becomes 3.

@@ -41,8 +41,8 @@ public class ArmorPanel : MonoBehaviour
 			GameWorldEvent<RepairArmorEvent>.Send (this, new RepairArmorEvent ());
 		};
 
-		if(Selnetix.UnityEngine.SingletonMonoBehavior<PlayingData>.Instance.coins >= cost) {
-			Selnetix.UnityEngine.SingletonMonoBehavior<PlayingData>.Instance.coins -= cost;
+		if(PlayingData.Instance.coins >= cost) {
+			PlayingData.Instance.coins -= cost;
 			success();
 		} else {
 			// If coins fall short, the gold sub-panel gets the full cost and the success callback.
@@ -62,8 +62,8 @@ public class ArmorPanel : MonoBehaviour
 			GameWorldEvent<UpgradeArmorEvent>.Send (this, new UpgradeArmorEvent ());
 		};
 		
-		if (Selnetix.UnityEngine.SingletonMonoBehavior<PlayingData>.Instance.coins >= cost) {
-			Selnetix.UnityEngine.SingletonMonoBehavior<PlayingData>.Instance.coins -= cost;
+		if (PlayingData.Instance.coins >= cost) {
+			PlayingData.Instance.coins -= cost;
 			success ();
 		} else {
 			buyGoldWithGemSubPanel.AskBuyMissingGold (cost, success);

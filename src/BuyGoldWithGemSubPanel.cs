@@ -24,7 +24,7 @@ public class BuyGoldWithGemSubPanel : MonoBehaviour
     {
         this.cost = cost;
         onBought = success;
-        missingGold = cost - SingletonMonoBehavior<PlayingData>.Instance.coins;
+        missingGold = cost - PlayingData.Instance.coins;
         gemCost = GemToGoldExchange.CalculateGem(missingGold);
         Util.SetText(missingGoldText, missingGold.ToString());
         Util.SetText(gemCostText, gemCost.ToString());
@@ -33,7 +33,7 @@ public class BuyGoldWithGemSubPanel : MonoBehaviour
 
     public void BuyButton()
     {
-        PlayingData data = SingletonMonoBehavior<PlayingData>.Instance;
+        PlayingData data = PlayingData.Instance;
         if (data.diamonds < gemCost)
         {
             getMoreGemSubPanel.gameObject.SetActive(true);

@@ -25,7 +25,7 @@ public class CanvasFXManager : SingletonMonoBehavior<CanvasFXManager>
     /// </summary>
     public void DmgFX(Vector3 position, float amt, bool wascrit)
     {
-        GameObject go = (GameObject)Instantiate(dmgTextPrefab.gameObject, position, Quaternion.identity);
+        GameObject go = Instantiate(dmgTextPrefab.gameObject, position, Quaternion.identity);
         go.GetComponent<WorldText>().text = Mathf.RoundToInt(amt) + (wascrit ? "!" : string.Empty);
         Destroy(go, dmgTextLifetime);
     }

@@ -37,7 +37,7 @@ public class DailyRewards : MonoBehaviour
 
         PlayerPrefs.SetString(lastClaimKey, DateTime.Now.Ticks.ToString());
         MasterAudio.PlaySoundAndForget("sfx_bought_money");
-        SingletonMonoBehavior<PlayingData>.Instance.AddDiamonds(diamondReward);
+        PlayingData.Instance.AddDiamonds(diamondReward);
         panel.SetActive(false);
     }
 }

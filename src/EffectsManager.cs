@@ -12,7 +12,7 @@ public class EffectsManager : SingletonMonoBehavior<EffectsManager>
 
     public void ExplosionFx(Vector3 position, Quaternion rotation)
     {
-        GameObject go = (GameObject)Instantiate(explosionPrefab, position, rotation);
+        GameObject go = Instantiate(explosionPrefab, position, rotation);
         Destroy(go, explosionLifetime);
         MasterAudio.PlaySoundAndForget("explosion");
     }

@@ -29,7 +29,7 @@ public class FacebookFreeRewardButton : MonoBehaviour
 
         Application.OpenURL("https://www.facebook.com/ExampleStudioPage/");
         // Diamonds are granted as soon as the page opens; there is no confirmation step.
-        Selnetix.UnityEngine.SingletonMonoBehavior<PlayingData>.Instance.AddDiamonds(80);
+        PlayingData.Instance.AddDiamonds(80);
         PlayerPrefs.SetInt("facebook_free_reward_done", 1);
 		
         StartCoroutine(ShowPopupSoon());

@@ -60,7 +60,7 @@ public class FreeRewardVideoManager : MonoBehaviour
             GameAnalyticsSDK.Events.GA_Design.NewEvent("RewardVideo:WatchedSuccessfulRewardsGiven");
             
             MasterAudio.PlaySoundAndForget("sfx_bought_money");
-            Selnetix.UnityEngine.SingletonMonoBehavior<PlayingData>.Instance.AddDiamonds(2);
+            PlayingData.Instance.AddDiamonds(2);
             
             GameWorldEvent<WatchRewardVideoSuccessfulEvent>.Send(this, new WatchRewardVideoSuccessfulEvent());
 

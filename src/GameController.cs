@@ -207,7 +207,7 @@ public class GameController : MonoBehaviour,
         // GameType is compared with the enum's number, so ENDLESS matches 1. Reordering GameMode
         // changes which rounds get a protect target.
         if (rounddat.GameType == (int)GameController.GameMode.ENDLESS) {
-            GameObject obj = (GameObject)Instantiate(protectTargetPrefab, GameEnvironment.Instance.protectPoint.position, Quaternion.identity);
+            GameObject obj = Instantiate(protectTargetPrefab, GameEnvironment.Instance.protectPoint.position, Quaternion.identity);
 
             protectTarget = obj.GetComponent<ProtectObject>();
         }
@@ -327,7 +327,7 @@ public class GameController : MonoBehaviour,
         WeaponBehavior weaponBehavior = null;
         if (weaponPrefab != null) {
             GameObject prefabInstance = weaponPrefab.gameObject;
-            GameObject go = (GameObject)Instantiate(prefabInstance, Vector3.zero, Quaternion.identity);
+            GameObject go = Instantiate(prefabInstance, Vector3.zero, Quaternion.identity);
 
             go.transform.parent = pw.transform;
 

@@ -44,7 +44,7 @@ public class HealthBarManager : SingletonMonoBehavior<HealthBarManager>
 
     GameObject Make(GameObject prefab)
     {
-        GameObject go = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
         go.transform.parent = transform;
         return go;
     }

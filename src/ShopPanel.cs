@@ -13,7 +13,7 @@ public class ShopPanel : SingletonMonoBehavior<ShopPanel>
     /// </summary>
     public void TextEffect(Vector3 position, int amount)
     {
-        Text txt = (Text)Instantiate(textEffectPrefab, position, Quaternion.identity);
+        Text txt = Instantiate(textEffectPrefab, position, Quaternion.identity);
         txt.transform.parent = transform;
         txt.text = "+" + amount;
         StartCoroutine(FloatUp(txt));

@@ -85,7 +85,7 @@ public class TapjoyManager : SingletonMonoBehavior<TapjoyManager>
         if (amount > 0)
         {
             MasterAudio.PlaySoundAndForget("sfx_bought_money");
-            SingletonMonoBehavior<PlayingData>.Instance.AddDiamonds(amount);
+            PlayingData.Instance.AddDiamonds(amount);
             GameWorldEvent<TapjoyRewardSuccessfulEvent>.Send(this, new TapjoyRewardSuccessfulEvent());
         }
     }

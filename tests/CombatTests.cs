@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 5: what the player does during a round, through the calls the HUD's buttons and the panels make.
+    /// What the player does during a round, through the calls the HUD's buttons and the panels make.
     /// </summary>
     public class CombatTests : World
     {
