@@ -199,11 +199,11 @@ IGameWorldEventListener<UpgradeArmorEvent>, IGameWorldEventListener<UpgradeWeapo
 
     void IGameWorldEventListener<DiamondAddEvent>.Handle(IGameWorldEvent<DiamondAddEvent> evt)
     {
-        DiamondAddEvent cge = evt.GetData();
+        DiamondAddEvent diamondEvent = evt.GetData();
         // As with coins, negative diamond amounts are not counted.
-        if (cge.Amount < 0)
+        if (diamondEvent.Amount < 0)
             return;
-        RegisterAchievementProgress("achievement10", cge.Amount);
+        RegisterAchievementProgress("achievement10", diamondEvent.Amount);
         GameWorldEvent<AchievementUpdatedEvent>.Send(this, new AchievementUpdatedEvent());
     }
 

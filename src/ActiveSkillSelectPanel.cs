@@ -47,18 +47,18 @@ public class ActiveSkillSelectPanel : MonoBehaviour
     void OnEnable()
     {
         options.Clear();
-        string cs = string.Empty;
+        string equippedKey = string.Empty;
         int cidx = 0;
         curridx = 0;
 
-        cs = PlayerPrefs.GetString("activeskill", string.Empty);
+        equippedKey = PlayerPrefs.GetString("activeskill", string.Empty);
         cidx = 0;
         // Options follow the dictionary's enumeration order. The carousel starts on the equipped
         // skill, or on the first skill when none matches.
         foreach (KeyValuePair<string, GDEActiveSkillData> kvp in GameData.Instance.activeskilldata)
         {
             options.Add(kvp.Value);
-            if (kvp.Value.Key == cs)
+            if (kvp.Value.Key == equippedKey)
             {
                 curridx = cidx;
             }
@@ -71,9 +71,9 @@ public class ActiveSkillSelectPanel : MonoBehaviour
 
     public void EquipButton()
     {
-        string index = options[curridx].Key;
+        string skillKey = options[curridx].Key;
         // The equip button is shown only for owned skills; see Update.
-        PlayerPrefs.SetString("activeskill", index);
+        PlayerPrefs.SetString("activeskill", skillKey);
         MasterAudio.PlaySoundAndForget("sfx_weapon_cock", 1.0f, null, 0f, null, null);
     }
 
@@ -116,10 +116,10 @@ public class ActiveSkillSelectPanel : MonoBehaviour
     /// </summary>
     void Update()
     {
-        string cs = string.Empty;
+        string equippedKey = string.Empty;
 
         GDEActiveSkillData cur = options[curridx];
-        cs = PlayerPrefs.GetString("activeskill", string.Empty);
+        equippedKey = PlayerPrefs.GetString("activeskill", string.Empty);
 
         Util.SetText(currentSelectText, cur.name);
         currentSelectImg.sprite = SpriteResource.Instance.GetSprite(cur.Key);
@@ -133,7 +133,7 @@ public class ActiveSkillSelectPanel : MonoBehaviour
 
         // Equipped takes precedence over owned, and owned over not owned. Exactly one of the three
         // button states is shown.
-        if (cs == cur.Key)
+        if (equippedKey == cur.Key)
         {
             Util.SetActiveEx(equippedtxt, true);
             Util.SetActiveEx(equipbtn, false);

@@ -23,8 +23,7 @@ public class ArcadeModeEnvironment : IGameModeEnvironment
     {
         var gmEnv = (IGameModeEnvironment)this;
         roundData = GameData.Instance.GetRoundData(gmEnv.RoundId);
-        var data = roundData;
-        gmEnv.DifficultyMultiplier = data.DifficultyMultiplier;
+        gmEnv.DifficultyMultiplier = roundData.DifficultyMultiplier;
     }
 
     GameController.GameMode IGameModeEnvironment.GameModeType => GameController.GameMode.ARCADE;

@@ -285,8 +285,7 @@ public class BatController : GenericController, IAttackStateListener
 
     private void SetCollidersIgnoreRaycast(bool value)
     {
-        List<Collider> cols = model.colliders;
-        foreach (Collider col in cols)
+        foreach (Collider col in model.colliders)
         {
             if (value)
                 col.gameObject.layer = model.ignoreRaycastLayer.LayerIndex;
@@ -404,7 +403,6 @@ public class BatController : GenericController, IAttackStateListener
     {
         if (animateDeath)
         {
-            Transform deathTransform = model.deathTransform;
             // The death slide waits until the animator is actually in the Death state, so the
             // timer starts with that state.
             if (!Animator.GetCurrentAnimatorStateInfo(0).IsName("Death"))

@@ -5,10 +5,10 @@ using UnityEngine.UI;
 
 public class BulletHoleRecycler : MonoBehaviour 
 {
-    private EasyDecal d;
+    private EasyDecal decal;
     private void Awake()
     {
-        d = this.GetComponent<EasyDecal>();	
+        decal = this.GetComponent<EasyDecal>();	
     }
 
     /// <summary>
@@ -16,7 +16,7 @@ public class BulletHoleRecycler : MonoBehaviour
     /// </summary>
     void OnEnable () 
     {
-        d.Reset();
+        decal.Reset();
     }
 
     void Update () 

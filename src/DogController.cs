@@ -266,8 +266,7 @@ public class DogController : GenericController, IAttackStateListener
 
     private void SetCollidersIgnoreRaycast(bool value)
     {
-        List<Collider> cols = model.colliders;
-        foreach (Collider col in cols)
+        foreach (Collider col in model.colliders)
         {
             if (value)
                 col.gameObject.layer = model.ignoreRaycastLayer.LayerIndex;

@@ -74,7 +74,6 @@ public class DogSceneDemo : MonoBehaviour {
             // Clicks that hit no collider leave the destination unchanged.
             if (Physics.Raycast(ray, out hit))
             {
-                Transform t = hit.transform;
                 this.controller.SetDestination(hit.point);
             }
         }

@@ -305,7 +305,7 @@ public class Enemy : MonoBehaviour, IGameWorldEventListener<ExplosionEvent>
 					{
 						if(hitForceIsExplosive)
 						{
-							controller.DieWithExplosiveForce(lastHitRb, hitForceMultiplier*1f, lastExplosionPosition, 1000);
+							controller.DieWithExplosiveForce(lastHitRb, hitForceMultiplier, lastExplosionPosition, 1000);
 						}
 						else
 						{

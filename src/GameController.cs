@@ -156,10 +156,10 @@ public class GameController : MonoBehaviour,
     void Awake() {
         zombieController = FindObjectOfType<ZombieController>();
         player = FindObjectOfType<Player>();
-        string ss = PlayerPrefs.GetString("activeskill", string.Empty);
+        string activeSkillKey = PlayerPrefs.GetString("activeskill", string.Empty);
         // An empty key leaves currentUltimate null; IsUltActive checks for that.
-        if (ss != string.Empty) {
-            currentUltimate = GameData.Instance.GetActiveSkillData(ss);
+        if (activeSkillKey != string.Empty) {
+            currentUltimate = GameData.Instance.GetActiveSkillData(activeSkillKey);
             ultimateChargeMaxValue = currentUltimate.ChargeMaxValue;
             ultimateMaxTime = currentUltimate.Duration;
             ultimateAmount = currentUltimate.Amount;
@@ -229,19 +229,19 @@ public class GameController : MonoBehaviour,
         // bug fix : if the game ended during active skill
         GameUi.Instance.ActiveSkillEffect(new Color(0.0f, 0.0f, 0.0f), false);
         currentPassives.Clear();
-        string ss = PlayerPrefs.GetString("passiveskill1", string.Empty);
-        if (ss != string.Empty) {
-            ConsumePassive(ss);
+        string passiveSkillKey = PlayerPrefs.GetString("passiveskill1", string.Empty);
+        if (passiveSkillKey != string.Empty) {
+            ConsumePassive(passiveSkillKey);
         }
 
-        ss = PlayerPrefs.GetString("passiveskill2", string.Empty);
-        if (ss != string.Empty) {
-            ConsumePassive(ss);
+        passiveSkillKey = PlayerPrefs.GetString("passiveskill2", string.Empty);
+        if (passiveSkillKey != string.Empty) {
+            ConsumePassive(passiveSkillKey);
         }
 
-        ss = PlayerPrefs.GetString("passiveskill3", string.Empty);
-        if (ss != string.Empty) {
-            ConsumePassive(ss);
+        passiveSkillKey = PlayerPrefs.GetString("passiveskill3", string.Empty);
+        if (passiveSkillKey != string.Empty) {
+            ConsumePassive(passiveSkillKey);
         }
         // Slots are emptied after use, so passives last this round only and must be picked again.
         PlayerPrefs.SetString("passiveskill1", string.Empty);
@@ -249,12 +249,12 @@ public class GameController : MonoBehaviour,
         PlayerPrefs.SetString("passiveskill3", string.Empty);
 
         // fix for incorrect weapon loaded in new patch
-        string arg1 = PlayerPrefs.GetString("weapon1", string.Empty);
-        string arg2 = PlayerPrefs.GetString("weapon2", string.Empty);
+        string weapon1Key = PlayerPrefs.GetString("weapon1", string.Empty);
+        string weapon2Key = PlayerPrefs.GetString("weapon2", string.Empty);
         int lastWeaponSlot = PlayerPrefs.GetInt("lastactiveweaponslot", 1);
 
-        bool bothWeaponExist = arg1 != string.Empty && arg2 != string.Empty;
-        bool neitherWeaponExist = arg1 == string.Empty && arg2 == string.Empty;
+        bool bothWeaponExist = weapon1Key != string.Empty && weapon2Key != string.Empty;
+        bool neitherWeaponExist = weapon1Key == string.Empty && weapon2Key == string.Empty;
         // This is also true when neither weapon is set. Both inner checks then fail and the
         // default branch below picks the weapon.
         bool oneWeaponExist = !bothWeaponExist;
@@ -266,29 +266,29 @@ public class GameController : MonoBehaviour,
             // The remembered slot decides which saved weapon is held first; the other one becomes
             // secondary.
             if (lastWeaponSlot == 1) {
-                mainWeapon = GameData.Instance.GetWeaponData(arg1);
-                secondaryWeapon = GameData.Instance.GetWeaponData(arg2);
+                mainWeapon = GameData.Instance.GetWeaponData(weapon1Key);
+                secondaryWeapon = GameData.Instance.GetWeaponData(weapon2Key);
             }
 
             if (lastWeaponSlot == 2) {
-                mainWeapon = GameData.Instance.GetWeaponData(arg2);
-                secondaryWeapon = GameData.Instance.GetWeaponData(arg1);
+                mainWeapon = GameData.Instance.GetWeaponData(weapon2Key);
+                secondaryWeapon = GameData.Instance.GetWeaponData(weapon1Key);
             }
         }
 
         // A lone weapon always becomes the main one, and the remembered slot is rewritten to match
         // it.
         if (oneWeaponExist) {
-            if (arg1 != string.Empty) {
+            if (weapon1Key != string.Empty) {
                 // weapon 1 exists, weapon 2 doesnt exist
-                mainWeapon = GameData.Instance.GetWeaponData(arg1);
+                mainWeapon = GameData.Instance.GetWeaponData(weapon1Key);
                 secondaryWeapon = null;
                 PlayerPrefs.SetInt("lastactiveweaponslot", 1);
             }
 
-            if (arg2 != string.Empty) {
+            if (weapon2Key != string.Empty) {
                 // weapon 2 exists, weapon 1 doesnt exist
-                mainWeapon = GameData.Instance.GetWeaponData(arg2);
+                mainWeapon = GameData.Instance.GetWeaponData(weapon2Key);
                 secondaryWeapon = null;
                 PlayerPrefs.SetInt("lastactiveweaponslot", 2);
             }
@@ -326,8 +326,7 @@ public class GameController : MonoBehaviour,
 
         WeaponBehavior weaponBehavior = null;
         if (weaponPrefab != null) {
-            GameObject prefabInstance = weaponPrefab.gameObject;
-            GameObject go = Instantiate(prefabInstance, Vector3.zero, Quaternion.identity);
+            GameObject go = Instantiate(weaponPrefab.gameObject, Vector3.zero, Quaternion.identity);
 
             go.transform.parent = pw.transform;
 
@@ -359,9 +358,9 @@ public class GameController : MonoBehaviour,
     public float GetPassiveAmount(Enums.PassiveSkill skill) {
         float amt = 0.0f;
         var key = Enums.PassiveSkillEnumToString(skill);
-        foreach (var gdepsd in currentPassives) {
-            if (gdepsd.Key == key) {
-                amt += gdepsd.Amount;
+        foreach (var passive in currentPassives) {
+            if (passive.Key == key) {
+                amt += passive.Amount;
             }
         }
         return amt;

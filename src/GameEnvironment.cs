@@ -158,7 +158,7 @@ public class GameEnvironment : MonoBehaviour {
         var CurrentSpawnPoints = LevelDesign.GetSpawnPts(currentMapMovePtNumber);
         // The integer Range excludes its maximum, so the index runs from 0 to Count-1. An empty
         // group has no valid index.
-        var num = UnityEngine.Random.Range(0, CurrentSpawnPoints.Count);
-        return CurrentSpawnPoints[num];
+        var randomIndex = UnityEngine.Random.Range(0, CurrentSpawnPoints.Count);
+        return CurrentSpawnPoints[randomIndex];
     }
 }

@@ -68,10 +68,9 @@ public class GameWorld
             return null;
         }
 
-        var enms = Enemies;
         GameObject closestEnemy = null;
         float closestSqrDist = float.PositiveInfinity;
-        foreach (GameObject enm in enms)
+        foreach (GameObject enm in Enemies)
         {
             // Strict less-than: on a tie the enemy added earlier wins.
             float sqrDist = Vector3.SqrMagnitude(pos - enm.transform.position);
@@ -100,10 +99,9 @@ public class GameWorld
             return null;
         }
 
-        var enms = Enemies;
         GameObject closestEnemy = null;
         float closestAngle = float.PositiveInfinity;
-        foreach (GameObject enm in enms)
+        foreach (GameObject enm in Enemies)
         {
             Enemy enemy = enm.GetComponentInParent<Enemy>();
             if (enemy == null)
@@ -112,15 +110,15 @@ public class GameWorld
             }
 
             Vector3 dirToEnemy = (enemy.ValidBodyTransform.position - pos);
-            float eulerAngle = Vector3.Angle(look, dirToEnemy);
-            if (eulerAngle < closestAngle)
+            float angle = Vector3.Angle(look, dirToEnemy);
+            if (angle < closestAngle)
             {
                 if (filterChecks != null && !filterChecks(enm))
                 {
                     continue;
                 }
 
-                closestAngle = eulerAngle;
+                closestAngle = angle;
                 closestEnemy = enm;
             }
         }

@@ -76,11 +76,10 @@ public static class GameWorldEvent<T>
         {
             var listener = listenerNode.Value;
             var previousNode = listenerNode.Previous;
-            IGameWorldEventListener<T> thisListener = listener;
             // A sender that is also a listener never receives its own event.
-            if (thisListener != sender)
+            if (listener != sender)
             {
-                if (infiniteCounter_[listener] >= 10)
+                if (infiniteCounter_[listener] >= GameWorldEventConst.MAX_CYCLIC_COUNT)
                 {
                     Debug.LogError("GameWorldEvent::Send() -> " + listener + ":" + evt + " Cyclic call Infinite loop detected!");
                     Debug.LogError("Printing stacktrace:");
@@ -94,7 +93,7 @@ public static class GameWorldEvent<T>
                 infiniteCounter_[listener]++;
                 try
                 {
-                    thisListener.Handle(evt);
+                    listener.Handle(evt);
                 }
                 finally
                 {

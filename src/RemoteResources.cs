@@ -45,7 +45,7 @@ public class RemoteResources : MonoBehaviour
         {
             if (string.IsNullOrEmpty(ENDPOINT_URL_))
             {
-                ENDPOINT_URL_ = ((!(filePath == string.Empty))
+                ENDPOINT_URL_ = ((filePath != string.Empty)
                     ? ("file://" + Application.dataPath + "/" + filePath + "/")
                     : BASE_URL.Replace("{version}", TrimVersionNumber(Application.version)));
             }
@@ -114,9 +114,8 @@ public class RemoteResources : MonoBehaviour
         try
         {
             string pattern = @"[^0-9.]";
-            string patternExceptDot = @"[.]";
             string output = Regex.Replace(input, pattern, string.Empty);
-            return output.Trim().ToString();
+            return output.Trim();
         }
         catch (Exception)
         {
@@ -330,9 +329,9 @@ public class RemoteResources : MonoBehaviour
     {
         var returnstring = string.Empty;
 
-        foreach (var alist in Instance.progressDebugTexts)
+        foreach (var entry in Instance.progressDebugTexts)
         {
-            returnstring += alist.Key + " : " + alist.Value + "\n";
+            returnstring += entry.Key + " : " + entry.Value + "\n";
         }
 
         return returnstring;
@@ -350,7 +349,6 @@ public class RemoteResources : MonoBehaviour
         using (UnityWebRequest www = UnityWebRequestAssetBundle.GetAssetBundle(BuildUrl(name), assetHash, 0))
         {
             // Wait for download to complete
-            var dh = www.downloadHandler;
             yield return www.SendWebRequest();
         }
 
@@ -362,10 +360,10 @@ public class RemoteResources : MonoBehaviour
         var names = new List<string>();
         var hash = new List<string>();
 
-        foreach (var alist in assetHashs)
+        foreach (var entry in assetHashs)
         {
-            names.Add(alist.Key);
-            hash.Add(alist.Value.ToString());
+            names.Add(entry.Key);
+            hash.Add(entry.Value.ToString());
         }
 
 
@@ -570,13 +568,13 @@ public class RemoteResources : MonoBehaviour
     {
         foreach (var v in onErrorHandlers)
         {
-            var _ = v.Value;
-            if (_ != null && !_.isFired)
+            var handlerObject = v.Value;
+            if (handlerObject != null && !handlerObject.isFired)
             {
-                _.isFired = true;
-                if (_.handler != null)
+                handlerObject.isFired = true;
+                if (handlerObject.handler != null)
                 {
-                    _.handler();
+                    handlerObject.handler();
                 }
             }
         }
@@ -661,9 +659,9 @@ public class RemoteResources : MonoBehaviour
                         }
                         else
                         {
-                            UnityEngine.Object prefab = bundle.LoadAsset(name);
-                            prefabs[name] = (GameObject) prefab;
-                            UpdateOnDoneHandler(name, (GameObject) prefab);
+                            GameObject prefab = (GameObject) bundle.LoadAsset(name);
+                            prefabs[name] = prefab;
+                            UpdateOnDoneHandler(name, prefab);
                         }
 
                         successful = true;

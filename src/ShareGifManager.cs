@@ -26,7 +26,7 @@ public class ShareGifManager : MonoBehaviour
 	void Awake ()
     {
 		// Reading Instance here caches the manager before any callback checks it.
-		ShareGifManager instance_ = Instance;
+		_ = Instance;
 
         recorder = GameObject.FindObjectOfType<Recorder>();
         player = GameObject.FindObjectOfType<ClipPlayerUI>();
@@ -265,10 +265,10 @@ public class ShareGifManager : MonoBehaviour
         return tex;        
     }
 
-    string SaveTextureToFile(Texture2D tt)
+    string SaveTextureToFile(Texture2D texture)
     {
         string dirPath = Application.persistentDataPath;
-        byte[] bytes = tt.EncodeToPNG();
+        byte[] bytes = texture.EncodeToPNG();
 
         // Fixed name, so each save overwrites the previous screenshot.
         var path = System.IO.Path.Combine(dirPath, ssFilename + ".png");

@@ -7,6 +7,6 @@ public class SpawnPrefab : MonoBehaviour
 
     void Awake()
     {
-        GameObject o = Instantiate(RemoteResources.GetPrefab(name), transform.position, transform.rotation);
+        Instantiate(RemoteResources.GetPrefab(name), transform.position, transform.rotation);
     }
 }

@@ -614,7 +614,7 @@ public class Sequence
                 return;
             }
 
-            List<IntGroupValue> l = new List<IntGroupValue>();
+            List<IntGroupValue> items = new List<IntGroupValue>();
 
             // Splits only on commas outside parentheses, so "(52-56),51" gives the matches
             // "(52-56)" and ",51". The [^,]* alternative can also match empty text.
@@ -622,24 +622,24 @@ public class Sequence
 
             foreach (Match m in enclosingParenthesesRegex.Matches(input))
             {
-                string value2 = m.Value;
-                value2 = value2.Trim();         // Remove white spaces
+                string entry = m.Value;
+                entry = entry.Trim();         // Remove white spaces
 
                 // Remove comma in the beginning or end of its string
-                value2 = value2.Trim(new char[] { ',' });
+                entry = entry.Trim(new char[] { ',' });
 
-                value2 = value2.Trim();        // Again, Remove white spaces
+                entry = entry.Trim();        // Again, Remove white spaces
                 // Skips the empty matches the regex produces.
-                if (!string.IsNullOrEmpty(value2))
+                if (!string.IsNullOrEmpty(entry))
                 {
                     IntGroupValue igv = new IntGroupValue();
-                    igv.Parse(value2);
+                    igv.Parse(entry);
 
-                    l.Add(igv);
+                    items.Add(igv);
                 }
             }
 
-            value_ = l.ToArray();
+            value_ = items.ToArray();
         }
     }
 

@@ -29,7 +29,7 @@ public class WatchVideoPreventDeath : MonoBehaviour {
 	}
 
 	public static void Reset(){
-		diaCostNow = initialDiaCost * 1;
+		diaCostNow = initialDiaCost;
 	}
 	
 	void OnEnable() {

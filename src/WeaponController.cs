@@ -95,10 +95,10 @@ public class WeaponController : MonoBehaviour {
 				return curWeapon.BaseCritChance;
 			}
 			case DmgCalcType.EXTRA:{
-				return ((float)(curWeapon.CritPerLevel * actualUpgradeLevel));
+				return curWeapon.CritPerLevel * actualUpgradeLevel;
 			}
 			case DmgCalcType.TOTAL:{
-				return ((float)(curWeapon.CritPerLevel * actualUpgradeLevel) + (float)curWeapon.BaseCritChance );
+				return curWeapon.CritPerLevel * actualUpgradeLevel + curWeapon.BaseCritChance;
 			}
 		}
 		return 0;
@@ -117,10 +117,10 @@ public class WeaponController : MonoBehaviour {
 				return curWeapon.ShotDamage;
 			}
 			case DmgCalcType.EXTRA:{
-				return ((float)(curWeapon.DamagePerLevel * actualUpgradeLevel));
+				return curWeapon.DamagePerLevel * actualUpgradeLevel;
 			}
 			case DmgCalcType.TOTAL:{
-				return ((float)(curWeapon.DamagePerLevel * actualUpgradeLevel) + (float)curWeapon.ShotDamage );
+				return curWeapon.DamagePerLevel * actualUpgradeLevel + curWeapon.ShotDamage;
 			}
 		}
 		return 0;
@@ -142,10 +142,10 @@ public class WeaponController : MonoBehaviour {
 			case DmgCalcType.EXTRA:{
 				// Reload time falls with level. Example: ReloadTime 2, ReloadTimePerLevel 0.1,
 				// level 6 gives 2 - 0.5 = 1.5.
-				return -(float)(curWeapon.ReloadTimePerLevel * actualUpgradeLevel); //use minus so ratio >1 (smaller reload time, faster)
+				return -(curWeapon.ReloadTimePerLevel * actualUpgradeLevel); //use minus so ratio >1 (smaller reload time, faster)
 			}
 			case DmgCalcType.TOTAL:{
-				return -(float)(curWeapon.ReloadTimePerLevel * actualUpgradeLevel) + curWeapon.ReloadTime ;
+				return -(curWeapon.ReloadTimePerLevel * actualUpgradeLevel) + curWeapon.ReloadTime ;
 			}
 		}
 		return 0;	
@@ -166,10 +166,10 @@ public class WeaponController : MonoBehaviour {
 			}
 			case DmgCalcType.EXTRA:{
 				// The cooldown falls with level in the same way, so higher levels fire faster.
-				return -(float)(curWeapon.FireRatePerLevel * actualUpgradeLevel); //use minus so ratio >1 (smaller shootcooldown, faster)
+				return -(curWeapon.FireRatePerLevel * actualUpgradeLevel); //use minus so ratio >1 (smaller shootcooldown, faster)
 			}
 			case DmgCalcType.TOTAL:{
-				return -(float)(curWeapon.FireRatePerLevel * actualUpgradeLevel) + curWeapon.ShootCooldown;
+				return -(curWeapon.FireRatePerLevel * actualUpgradeLevel) + curWeapon.ShootCooldown;
 			}
 		}
 		return 0;	

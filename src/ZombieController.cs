@@ -87,30 +87,30 @@ public class ZombieController : MonoBehaviour, IGameWorldEventListener<EnemyDesp
 
 		GDEEnemyData enemydata = GameData.Instance.GetEnemyData(enemyandResid);
 
-		Transform o = null;
+		Transform enemyTransform = null;
 		switch (enemydata.unittype)
 		{
 			case "human":
-				o = PoolManager.Pools["Enemies"].Spawn(humanPrefab, pos, rot);
+				enemyTransform = PoolManager.Pools["Enemies"].Spawn(humanPrefab, pos, rot);
 				break;
 			case "dog":
-				o = PoolManager.Pools["Enemies"].Spawn(dogPrefab, pos, rot);
+				enemyTransform = PoolManager.Pools["Enemies"].Spawn(dogPrefab, pos, rot);
 				break;
 			case "bat":
-				o = PoolManager.Pools["Enemies"].Spawn(batPrefab, pos, rot);
+				enemyTransform = PoolManager.Pools["Enemies"].Spawn(batPrefab, pos, rot);
 				break;
 			default:
 				Debug.Log("Enemy Type Not Found!");
 				break;
 		}
 
-		GenericController e = o.GetComponent<GenericController>();
-		if (e)
+		GenericController controller = enemyTransform.GetComponent<GenericController>();
+		if (controller)
 		{
-			e.ReloadModel(models[enemyandResid]);
+			controller.ReloadModel(models[enemyandResid]);
 		}
 
-		Enemy enemy = o.GetComponent<Enemy>();
+		Enemy enemy = enemyTransform.GetComponent<Enemy>();
 
 
 		enemy.movementType = shouldRun ? Enemy.MOVEMENT_TYPE.RUN : Enemy.MOVEMENT_TYPE.WALK;
@@ -265,7 +265,7 @@ public class ZombieController : MonoBehaviour, IGameWorldEventListener<EnemyDesp
 		bool shouldrun = false;
 
 		GDEEnemyData enemydata = GameData.Instance.GetEnemyData(zombieType);
-		Transform o = null;
+		Transform enemyTransform = null;
 
 		if (enemydata == null)
 		{
@@ -276,21 +276,21 @@ public class ZombieController : MonoBehaviour, IGameWorldEventListener<EnemyDesp
 		switch (enemydata.unittype)
 		{
 			case "human":
-				o = PoolManager.Pools["Enemies"].Spawn(humanPrefab, pos, rot);
+				enemyTransform = PoolManager.Pools["Enemies"].Spawn(humanPrefab, pos, rot);
 				break;
 			case "dog":
-				o = PoolManager.Pools["Enemies"].Spawn(dogPrefab, pos, rot);
+				enemyTransform = PoolManager.Pools["Enemies"].Spawn(dogPrefab, pos, rot);
 				break;
 			case "bat":
-				o = PoolManager.Pools["Enemies"].Spawn(batPrefab, pos, rot);
+				enemyTransform = PoolManager.Pools["Enemies"].Spawn(batPrefab, pos, rot);
 				break;
 			default:
 				Debug.Log("Enemy Type Not Found!");
 				break;
 		}
 
-		GenericController e = o.GetComponent<GenericController>();
-		if (e)
+		GenericController controller = enemyTransform.GetComponent<GenericController>();
+		if (controller)
 		{
 			GameObject customPrefabToUse = ZombieDataResource.Instance.modelSkinToUse[zombieType].prefab;
 			// If the skin has no local prefab, it is loaded by its remote prefab name.
@@ -299,10 +299,10 @@ public class ZombieController : MonoBehaviour, IGameWorldEventListener<EnemyDesp
 				customPrefabToUse = RemoteResources.GetPrefab(ZombieDataResource.Instance.modelSkinToUse[zombieType].remotePrefabName);
 			}
 
-			e.ReloadModel(customPrefabToUse);
+			controller.ReloadModel(customPrefabToUse);
 		}
 
-		Enemy enemy = o.GetComponent<Enemy>();
+		Enemy enemy = enemyTransform.GetComponent<Enemy>();
 
 		if (debugMode)
 		{

@@ -77,7 +77,6 @@ public class ZombieSceneDemo : MonoBehaviour {
 			// Clicks that hit no collider are ignored.
 			if(Physics.Raycast(ray, out hit))
 			{
-				Transform t = hit.transform;
 				controller.SetDestination(hit.point);
 			}
 		}
